@@ -46,7 +46,7 @@ public class ActionSliderPanel : MonoBehaviour
     }
 
 	[ButtonAttribute("Reset")]
-    public void ResetFill(bool isShark, float toAmount) {
+    public void ResetFill(bool isShark = false, float toAmount = 0) {
         backgroundFill.fillAmount = fillLimit;
         progressFill.fillAmount = fillLimit * (toAmount / 100);
         mainFill.fillAmount = fillLimit * (toAmount / 100);

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Count is a size marker, not a real event.
 /// </summary>
-public enum UiEvents { scoreUp, GetReady, NewRecord, NewLevel, NewJaws, FinishLeaderBoard, KillShot, Count }
+public enum UiEvents { scoreUp, GetReady, NewRecord, NewLevel, NewJaws, FinishLeaderBoard, KillShot, Achievement, EatenScreen, GameOverScreen, RespawnIn, LastSeconds, Count }
 
 
 /// <summary>

@@ -14,7 +14,7 @@ public class RankConfig : SerializedScriptableObject
     {
         // Ranks must be sorted by ascending pointsToAquire; the first one not yet reached is
         // returned.
-        rank rankToReturn = ranks[0];
+        rank rankToReturn = ranks[ranks.Count - 1];
 
         foreach(var rank in ranks)
         {

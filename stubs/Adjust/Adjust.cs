@@ -1,0 +1,69 @@
+// Stand-in for the Adjust SDK: start keeps the config; a tracked event is answered on a later frame by
+// the config's success delegate with the event's callback id. Nothing is sent.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace com.adjust.sdk
+{
+    public enum AdjustEnvironment { Sandbox, Production }
+
+    public enum AdjustLogLevel { Verbose, Debug, Info, Warn, Error, Assert, Suppress }
+
+    public class AdjustEventSuccess
+    {
+        public string EventToken { get; set; }
+        public string CallbackId { get; set; }
+    }
+
+    public class AdjustConfig
+    {
+        internal Action<AdjustEventSuccess> success;
+
+        public AdjustConfig(string appToken, AdjustEnvironment environment)
+        {
+            AppToken = appToken;
+            Environment = environment;
+        }
+
+        public string AppToken { get; }
+        public AdjustEnvironment Environment { get; }
+        public AdjustLogLevel LogLevel { get; private set; } = AdjustLogLevel.Info;
+
+        public void setLogLevel(AdjustLogLevel logLevel) => LogLevel = logLevel;
+
+        public void setEventSuccessDelegate(Action<AdjustEventSuccess> eventSuccessDelegate, string sceneName = "Adjust")
+            => success = eventSuccessDelegate;
+    }
+
+    public class AdjustEvent
+    {
+        public AdjustEvent(string eventToken) => EventToken = eventToken;
+
+        public string EventToken { get; }
+        public string CallbackId { get; private set; }
+
+        public void setCallbackId(string callbackId) => CallbackId = callbackId;
+    }
+
+    public static class Adjust
+    {
+        static AdjustConfig config;
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Hook() => Engine.Resetting += () => { config = null; Tracked.Clear(); };
+
+        /// <summary>The events tracked so far, by token, for the host to read.</summary>
+        public static List<string> Tracked { get; } = new List<string>();
+
+        public static void start(AdjustConfig adjustConfig) => config = adjustConfig;
+
+        public static void trackEvent(AdjustEvent adjustEvent)
+        {
+            if (config == null) return;
+            Tracked.Add(adjustEvent.EventToken);
+            var success = config.success;
+            Engine.Later(0, () => success?.Invoke(new AdjustEventSuccess { EventToken = adjustEvent.EventToken, CallbackId = adjustEvent.CallbackId }));
+        }
+    }
+}

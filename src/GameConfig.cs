@@ -34,7 +34,7 @@ public class MatchConfig
     
     public SharkConfig shark;
 
-    public NewBotDifficulty botDifficulty;
+    public BotDifficulty botDifficulty;
 
     public List<string> botNameList;
 }

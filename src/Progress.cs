@@ -180,9 +180,9 @@ public class Progress : SerializedMonoBehaviour
     public void MergePlayFabInventory(List<ItemInstance> inventoryItems)
     {
         var missingItems = new List<string>(Progress.InventoryIds);
-        foreach(var id in Progress.InventoryIds)
+        foreach(var item in inventoryItems)
         {
-            missingItems.Remove(id);
+            missingItems.Remove(item.ItemId);
         }
 
         if(missingItems.Count > 0)

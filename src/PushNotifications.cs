@@ -17,8 +17,31 @@ public class PushNotifications : MonoBehaviour
 
     void Awake()
     {
+        isIOS = Application.platform == RuntimePlatform.IPhonePlayer;
         Account.LoggedIn += () => {
+            FirebaseMessaging.TokenReceived += OnTokenReceived;
         };
+    }
+
+    /// <summary>
+    /// Registers the first token it gets with PlayFab for this platform; later tokens are ignored.
+    /// </summary>
+    void OnTokenReceived(object sender, TokenReceivedEventArgs token)
+    {
+        if (tokenSent)
+        {
+            return;
+        }
+        tokenSent = true;
+
+        if (isIOS)
+        {
+            RegisterForPlayFabIOSPush(token.Token);
+        }
+        else
+        {
+            RegisterForPlayFabAndroidPush(token.Token);
+        }
     }
 
     /// <summary>

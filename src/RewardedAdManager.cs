@@ -79,7 +79,14 @@ public class RewardedAdManager : MonoBehaviour
 
     private void Start()
     {
-          
+        // A watched rewarded video grants the prize and counts toward the ad-watch achievements.
+        Service.Ads.RewardedVideoAdWatchedSuccessfully += () =>
+        {
+            GrantPrize();
+            Service.Progress.AdsWatched.Value++;
+            Service.Progress.SaveStats();
+            Service.AchievementTracker.UpdateAdWatchAchievements();
+        };
     }
 
     /// <summary>

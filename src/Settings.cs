@@ -8,9 +8,9 @@ public class Settings : MonoBehaviour
     [SerializeField] Toggle actionToggle = null;
     void Awake(){
         // An unset preference reads as false, so the toggle starts off.
-        actionToggle.isOn = SRG.IO.Prefs.GetBool("ActionButton");
+        actionToggle.isOn = CALDEZO.IO.Prefs.GetBool("ActionButton");
         actionToggle.onValueChanged.AddListener((bool val) => {
-            SRG.IO.Prefs.SetBool("ActionButton", val);
+            CALDEZO.IO.Prefs.SetBool("ActionButton", val);
         });
     }
 }

@@ -17,7 +17,7 @@ public class SettingsPanel : MonoBehaviour
     public void Init(){
         // Replays the stored choice through the toggle's events so the UI matches it; an unset key
         // takes the off path.
-        if (SRG.IO.Prefs.GetBool("Vibrations"))
+        if (CALDEZO.IO.Prefs.GetBool("Vibrations"))
         {
 			toggle.onEvents.Invoke();
         } else {
@@ -37,7 +37,7 @@ public class SettingsPanel : MonoBehaviour
     public void ToggleVibrations(bool vibrate)
     {
         Vibrations.canVibrate = vibrate;
-        SRG.IO.Prefs.SetBool("Vibrations", Vibrations.canVibrate);
+        CALDEZO.IO.Prefs.SetBool("Vibrations", Vibrations.canVibrate);
         Debug.LogWarning(Vibrations.canVibrate);
     }
 }

@@ -1,11 +1,32 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using NUnit.Framework;
 using UnityEngine;
 
-/// <summary>Each test starts from a fresh engine and ends with no script having thrown.</summary>
+/// <summary>
+/// Each test starts from a fresh engine and fresh game statics, as a new run of the game would, and
+/// ends with no script having thrown.
+/// </summary>
 public abstract class EngineTest
 {
+    static List<(FieldInfo field, object value)> initialStatics;
+
     [SetUp]
-    public void ResetEngine() => Engine.Reset();
+    public void ResetEngine()
+    {
+        Engine.Reset();
+        initialStatics ??= typeof(Progress).Assembly.GetTypes()
+            .Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly)
+            .Select(f => (f, f.GetValue(null)))
+            .ToList();
+        foreach (var (field, value) in initialStatics)
+            field.SetValue(null, value is IList list ? Activator.CreateInstance(value.GetType(), list) : value);
+    }
 
     [TearDown]
     public void NoScriptErrors() => Assert.That(Engine.Errors, Is.Empty);
@@ -16,5 +37,20 @@ public abstract class EngineTest
         var go = new GameObject(name ?? typeof(T).Name);
         if (parent != null) go.transform.SetParent(parent.transform);
         return go.AddComponent<T>();
+    }
+
+    /// <summary>The live services, as the first scene makes them.</summary>
+    protected static Configs BuildServices()
+    {
+        var configs = new Configs();
+        Engine.Build(() => Scenes.Services(configs));
+        return configs;
+    }
+
+    /// <summary>Signs in to the PlayFab stand-in and waits for the answer.</summary>
+    protected static void LogIn()
+    {
+        Account.LoginWithDeviceId(_ => { }, _ => { });
+        Engine.Frames(2);
     }
 }

@@ -121,6 +121,8 @@ public class IronSource
     public int InterstitialsShown { get; private set; }
     public int RewardedVideosShown { get; private set; }
     public bool BannerShown { get; private set; }
+    /// <summary>Host side: shows fail, as when the network has no ad to fill them.</summary>
+    public bool FailShows { get; set; }
 
     public string getAdvertiserId() => "advertiser-" + SystemInfo.deviceUniqueIdentifier;
     public void validateIntegration() => Debug.Log("[IronSource stand-in] integration valid");
@@ -156,7 +158,7 @@ public class IronSource
 
     public void showRewardedVideo()
     {
-        if (!rewardedAvailable)
+        if (!rewardedAvailable || FailShows)
         {
             IronSourceEvents.RewardedShowFailed();
             return;

@@ -65,18 +65,21 @@ namespace PlayFab
                 return true;
             });
 
-        /// <summary>The title's one script, "GetTitleDataAB", answers the title data under its TitleKey.</summary>
+        /// <summary>
+        /// The title's cloud scripts: "GetTitleDataAB" answers the title data under its TitleKey;
+        /// "GrantItems" adds the comma-separated ItemIds to the player's inventory.
+        /// </summary>
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback)
             => PlayFabHost.Answer(true, errorCallback, () =>
             {
                 var result = new ExecuteCloudScriptResult { FunctionName = request.FunctionName };
-                var parameters = request.FunctionParameter as IDictionary<string, string>;
-                if (request.FunctionName != "GetTitleDataAB")
-                    result.Error = new ScriptExecutionError { Error = "CloudScriptNotFound", Message = $"No function named {request.FunctionName}" };
-                else if (parameters == null || !parameters.TryGetValue("TitleKey", out var key) || !PlayFabHost.titleData.TryGetValue(key, out var value))
-                    result.Error = new ScriptExecutionError { Error = "JavascriptException", Message = "Title key not found" };
-                else
+                var parameters = request.FunctionParameter as IDictionary<string, string> ?? new Dictionary<string, string>();
+                if (request.FunctionName == "GetTitleDataAB" && parameters.TryGetValue("TitleKey", out var key) && PlayFabHost.titleData.TryGetValue(key, out var value))
                     result.FunctionResult = value;
+                else if (request.FunctionName == "GrantItems" && parameters.TryGetValue("ItemIds", out var ids))
+                    PlayFabHost.player.Inventory.AddRange(ids.Split(',').Where(id => id.Length > 0 && !PlayFabHost.player.Inventory.Contains(id)).Distinct());
+                else
+                    result.Error = new ScriptExecutionError { Error = "JavascriptException", Message = $"{request.FunctionName} could not run with these parameters" };
                 resultCallback(result);
                 return true;
             });

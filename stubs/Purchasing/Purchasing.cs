@@ -134,5 +134,8 @@ namespace UnityEngine.Purchasing
 
         public static bool Available { get; set; } = true;
         public static List<string> Owned { get; } = new List<string>();
+
+        /// <summary>A product as the store hands it to a listener.</summary>
+        public static Product Product(string id) => new Product(new ProductDefinition(id, ProductType.NonConsumable));
     }
 }

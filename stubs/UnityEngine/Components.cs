@@ -85,6 +85,7 @@ namespace UnityEngine
         public float volume { get; set; } = 1;
         public float pitch { get; set; } = 1;
         public bool isPlaying { get; private set; }
+        public bool mute { get; set; }
 
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;

@@ -1,0 +1,69 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The start: plays the engine's part. It loads the first scene, runs frames, and reads the player's
+/// input from standard input, one command a line:
+///   click NAME | type NAME TEXT | wait SECONDS | show NAME | quit
+/// The first argument without '=' is the save folder (default: the working folder); arguments such
+/// as netMode=client are the game's own.
+/// </summary>
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Engine.Reset();
+        Engine.Platform = RuntimePlatform.Android;
+        Engine.SaveFolder = args.FirstOrDefault(a => !a.Contains('=')) ?? Directory.GetCurrentDirectory();
+        Scenes.Register(new Configs());
+        Engine.LoadScene(Scenes.Consent);
+        Engine.Seconds(1);
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            if (words[0] == "quit") break;
+            Console.WriteLine("> " + line.Trim());
+            Run(words);
+            Engine.Frames(2);
+        }
+    }
+
+    static void Run(string[] words)
+    {
+        var target = words.Length > 1 ? Engine.Find(words[1]) : null;
+        switch (words[0])
+        {
+            case "wait" when words.Length > 1:
+                Engine.Seconds(float.Parse(words[1], CultureInfo.InvariantCulture));
+                return;
+            case "click" when target != null:
+                target.GetComponent<Button>()?.OnSubmit(null);
+                target.GetComponent<Toggle>()?.OnSubmit(null);
+                target.GetComponent<EventTrigger>()?.OnPointerDown(null);
+                return;
+            case "type" when target?.GetComponent<TMP_InputField>() != null:
+                var field = target.GetComponent<TMP_InputField>();
+                field.text = words.Length > 2 ? words[2] : "";
+                field.OnDeselect(null);
+                return;
+            case "show" when target != null:
+                var text = target.GetComponent<TMP_Text>()?.text ?? target.GetComponent<Text>()?.text ?? target.GetComponent<TMP_InputField>()?.text;
+                Console.WriteLine($"{words[1]}: {(target.activeInHierarchy ? "shown" : "hidden")}{(text == null ? "" : $" \"{text}\"")}");
+                return;
+            default:
+                Console.WriteLine(target == null && words.Length > 1
+                    ? $"Nothing named {words[1]} in this scene"
+                    : "Commands: click NAME, type NAME TEXT, wait SECONDS, show NAME, quit");
+                return;
+        }
+    }
+}

@@ -2,11 +2,18 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>The game's config assets, filled with plain values.</summary>
+/// <summary>The game's assets: config assets filled with plain values, and the prefabs the scenes and Bolt use.</summary>
 public class Configs
 {
     public GameConfig Game = ScriptableObject.CreateInstance<GameConfig>();
     public AchievementsConfig Achievements = ScriptableObject.CreateInstance<AchievementsConfig>();
+    public SkinsConfig Skins = ScriptableObject.CreateInstance<SkinsConfig>();
+    public GrowingThresholds Growth = ScriptableObject.CreateInstance<GrowingThresholds>();
+    public RankConfig Ranks = ScriptableObject.CreateInstance<RankConfig>();
+    public MatchPlacementsConfig Placements = ScriptableObject.CreateInstance<MatchPlacementsConfig>();
+    public PlayerColorConfig Colors = ScriptableObject.CreateInstance<PlayerColorConfig>();
+    public LoadingMessages Messages = ScriptableObject.CreateInstance<LoadingMessages>();
+    public GameObject Player, GameData, Fish;
 
     public Configs()
     {
@@ -33,7 +40,7 @@ public class Configs
             }
         };
 
-        var skin = Engine.Prefab(() => new GameObject("RewardSkin"));
+        var skin = Prefab("RewardSkin");
         Achievements.With("achievements", new[]
         {
             Achievement(AchievementId.SharkScore, "skin_goblin", skin, 100, 500, 1000),
@@ -41,7 +48,142 @@ public class Configs
             Achievement(AchievementId.PlayAgain, "skin_bull", skin, 3, 7),
             Achievement(AchievementId.FinishFirst, "skin_whale", skin, 1, 5)
         });
+
+        Growth.With("firstBoatEvolution", 2).With("secondBoatEvolution", 4).With("firstBulletSpeed", 60f).With("bulletSpeedIncrement", 5f)
+            .With("boatGrowth", Enumerable.Range(0, 6).Select(level => new GrowInfo().With("damage", 5 + level).With("score", 50 * level)).ToList());
+        Growth.generateBulletSpeeds();
+        Ranks.ranks = new List<RankConfig.rank>();
+        Ranks.GenerateAllLevels();
+        Ranks.ranks.ForEach(r => r.rankIcon = new Sprite());
+        Placements.placementPoints = new List<int> { 100, 70, 50, 40, 30, 20, 10, 5 };
+        Colors.With("playerColors", new List<Color> { Color.red, Color.blue, Color.green, Color.yellow, Color.white, Color.black, Color.clear, Color.red });
+        Messages.With("messages", Enumerable.Range(1, 8).Select(i => "Txt_Message" + i).ToList());
+
+        Skins.sharkSkins = new Dictionary<SharkSkinType, SkinsConfig.SharkSkin> { { SharkSkinType.Jaws, new SkinsConfig.SharkSkin { displayName = "Jaws", sharkPrefab = SharkSkin() } } };
+        Skins.androidPrefab = Skins.macPrefab = SharkSkin();
+        Skins.boatSkins = new Dictionary<BoatSkinType, SkinsConfig.BoatSkin>
+        {
+            { BoatSkinType.RedFishingBoat, new SkinsConfig.BoatSkin { displayName = "Red fishing boat", boatsPrefab = BoatSkin(), shipWreck = Wreck() } }
+        };
+
+        Fish = Prefab("Fish", go =>
+        {
+            go.tag = "PickUp";
+            go.AddComponent<SphereCollider>();
+            var id = go.AddComponent<PickUpID>();
+            id.score = 10;
+            id.spawnWeight = 1;
+            id.spawnWindow = new Vector2(0, 600);
+        });
+        Player = PlayerPrefab();
+        GameData = Prefab("GameData", go =>
+        {
+            go.tag = "GameData";
+            go.AddComponent<BoltEntity>();
+            go.AddComponent<GameDataEventListener>().With("placements", Placements).With("colors", Colors);
+        });
     }
+
+    /// <summary>The title data the game's PlayFab title holds.</summary>
+    public static void SeedTitleData()
+    {
+        PlayFab.PlayFabHost.SetTitleData("NameList", "Quint,Hooper,Brody,Ellen,Pipit,Vaughn,Meadows");
+        PlayFab.PlayFabHost.SetTitleData("ShowBannerAds", "true");
+    }
+
+    static GameObject Prefab(string name, System.Action<GameObject> build = null) => Engine.Prefab(() =>
+    {
+        var go = new GameObject(name);
+        build?.Invoke(go);
+        return go;
+    });
+
+    static GameObject Part(string name, GameObject parent, bool active = true)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        go.SetActive(active);
+        return go;
+    }
+
+    static T Part<T>(string name, GameObject parent) where T : Component => Part(name, parent).AddComponent<T>();
+
+    GameObject PlayerPrefab() => Prefab("Player", go =>
+    {
+        go.AddComponent<BoltEntity>();
+        var player = go.AddComponent<PlayerBehavior>();
+        var radar = Part<Radar>("Radar", go);
+        radar.gameObject.AddComponent<SphereCollider>().radius = 60;
+        var hitVfx = Prefab("HitVFX");
+        GameObject Bullet(string name, bool skill) => Prefab(name, b =>
+        {
+            b.AddComponent<SphereCollider>();
+            var projectile = b.AddComponent<Projectile>();
+            projectile.isSkillBullet = skill;
+            projectile.damage = skill ? 10 : 0;
+            projectile.onHitVFX = hitVfx;
+        });
+        var bullet = Bullet("Bullet", false);
+        radar.bullet = new[] { bullet, bullet, bullet };
+        radar.shootPoints = new[] { Part("ShootPoint0", go), Part("ShootPoint1", go), Part("ShootPoint2", go) };
+        radar.entitiesInsideBounds = new List<BoltEntity>();
+        radar.With("heavyBullet", Bullet("HeavyBullet", true)).With("heavyMuzzleFireVFX", Prefab("MuzzleVFX")).With("botPickupRatio", 4).With("botPickupRatioDisplacement", 2);
+
+        player.radar = radar;
+        player.growingData = Growth;
+        player.gameConfig = Game;
+        player.transformvfx = Prefab("TransformVFX");
+        player.fisherman = Part("Fisherman", go);
+        player.infoDisplay = Part("InfoDisplay", go);
+        player.paddleBoat = Part("PaddleBoat", go, false);
+        player.arrowBase = Part("ArrowBase", go);
+        player.arrow = Part("Arrow", player.arrowBase);
+        player.currentBoat = Part("CurrentBoat", go);
+        Part<Animator>("BoatAnimator", player.currentBoat);
+        player.healthBar = Part<UnityEngine.UI.Slider>("HealthBar", go);
+        player.fireSFX = Sound("FireSFX", go);
+        player.heavyBulletSFX = Sound("HeavyShotSFX", go);
+        player.pickupDropper = Part<PickupDropper>("PickupDropper", go).With("pickupPrefab", Fish);
+    });
+
+    static RandomizePitch Sound(string name, GameObject parent)
+    {
+        var sound = Part<RandomizePitch>(name, parent);
+        sound.sfx = sound.gameObject.AddComponent<AudioSource>();
+        sound.minPitch = 0.9f;
+        sound.maxPitch = 1.1f;
+        return sound;
+    }
+
+    static GameObject SharkSkin() => Prefab("SharkSkin", go =>
+    {
+        go.SetActive(false);
+        var parts = go.AddComponent<SharkSkinReferences>();
+        parts.sharkArrowBase = Part("SharkArrowBase", go);
+        parts.animator = go.AddComponent<Animator>();
+        parts.foamTrail = go.AddComponent<TrailRenderer>();
+        parts.sharkBody = Part<ObservableCollider>("SharkBody", go);
+        parts.sharkMouth = Part<ObservableCollider>("SharkMouth", go);
+        parts.sharkBiteVFX = Part<ParticleSystem>("BiteVFX", go);
+    });
+
+    static GameObject BoatSkin() => Prefab("BoatSkin", go =>
+    {
+        var parts = go.AddComponent<BoatSkinReferences>();
+        parts.boatBody = Part<ObservableCollider>("Hull", go);
+        parts.baseBoat = Part("BaseBoat", go);
+        parts.secondBoat = Part("SecondBoat", go, false);
+        parts.thirdBoat = Part("ThirdBoat", go, false);
+        parts.boatTrail = go.AddComponent<TrailRenderer>();
+    });
+
+    static GameObject Wreck() => Prefab("ShipWreck", go =>
+    {
+        var wreck = go.AddComponent<ShipWreck>();
+        wreck.baseBoat = Part("BaseWreck", go);
+        wreck.secondBoat = Part("SecondWreck", go);
+        wreck.thirdBoat = Part("ThirdWreck", go);
+    });
 
     static Achievement Achievement(AchievementId id, string rewardId, GameObject skin, params int[] amounts)
     {

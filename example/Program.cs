@@ -21,6 +21,7 @@ public static class Program
         Engine.Reset();
         Engine.Platform = RuntimePlatform.Android;
         Engine.SaveFolder = args.FirstOrDefault(a => !a.Contains('=')) ?? Directory.GetCurrentDirectory();
+        Configs.SeedTitleData();
         Scenes.Register(new Configs());
         Engine.LoadScene(Scenes.Consent);
         Engine.Seconds(1);

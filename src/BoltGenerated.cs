@@ -5,6 +5,7 @@ using UnityEngine;
 public static class BoltPrefabs
 {
     public static readonly Bolt.PrefabId Player = new Bolt.PrefabId(1);
+    public static readonly Bolt.PrefabId GameData = new Bolt.PrefabId(2);
 }
 
 public class PlayerInfo
@@ -13,6 +14,7 @@ public class PlayerInfo
     public int BoatLevel { get; set; }
     public bool IsShark { get; set; }
     public bool IsDisabled { get; set; }
+    public int Score { get; set; }
 }
 
 public interface IPlayerState

@@ -194,7 +194,7 @@ public class ClientCallbacks : GlobalEventListener
             // Size is an absolute scale set on all three axes, not a multiplier on the current
             // scale.
             player.shark.transform.localScale = new Vector3(evnt.Size, evnt.Size, evnt.Size);
-            Instantiate(player.transformvfx, this.transform.position, this.transform.rotation);
+            Instantiate(player.transformvfx, player.transform.position, player.transform.rotation);
 
             if (player.entity.hasControl)
             {
@@ -372,7 +372,7 @@ public class ClientCallbacks : GlobalEventListener
     {
         PlayerBehavior player = evnt.EntityToTransform.GetComponent<PlayerBehavior>();
         float size = evnt.Size;
-        Instantiate(player.transformvfx, this.transform.position, this.transform.rotation);
+        Instantiate(player.transformvfx, player.transform.position, player.transform.rotation);
         // Only the local player switches to shark music and mood; everyone else tracks the new
         // shark and hears the proximity track.
         if (evnt.EntityToTransform == gameData.myPlayer)

@@ -54,6 +54,11 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData { }
 
+    public class PointerEventData : BaseEventData
+    {
+        public Vector2 position { get; set; }
+    }
+
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
 
     public class EventTrigger : MonoBehaviour

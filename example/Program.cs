@@ -29,17 +29,18 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0) continue;
-            if (words[0] == "quit") break;
+            if (line.Trim() == "quit") break;
+            if (line.Trim().Length == 0) continue;
             Console.WriteLine("> " + line.Trim());
-            Run(words);
+            Command(line);
             Engine.Frames(2);
         }
     }
 
-    static void Run(string[] words)
+    /// <summary>Delivers one line of the player's input.</summary>
+    public static void Command(string line)
     {
+        var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         var target = words.Length > 1 ? Engine.Find(words[1]) : null;
         switch (words[0])
         {

@@ -47,6 +47,25 @@ public abstract class EngineTest
         return configs;
     }
 
+    /// <summary>Starts the game as on a later launch (consent given): the services, then the menu, signed in.</summary>
+    protected static Configs StartMenu(Configs configs = null)
+    {
+        configs ??= new Configs();
+        Configs.SeedTitleData();
+        CALDEZO.IO.Prefs.SetBool("Consented", true);
+        Scenes.Register(configs);
+        Engine.LoadScene(Scenes.Consent);
+        Engine.Seconds(1);
+        return configs;
+    }
+
+    /// <summary>Runs frames until a match has begun on this peer.</summary>
+    protected static void UntilMatch() => Assert.That(Engine.RunUntil(() => GameObject.FindGameObjectWithTag("GameData") != null, 20), "the match started");
+
+    protected static GameObject Find(string name) => Engine.Find(name);
+
+    protected static string Text(string name) => Find(name).GetComponent<TMPro.TMP_Text>().text;
+
     /// <summary>Signs in to the PlayFab stand-in and waits for the answer.</summary>
     protected static void LogIn()
     {

@@ -253,8 +253,9 @@ public static class BoltNetwork
     public static IEnumerable<BoltConnection> connections => connectionList.ToArray();
     public static IEnumerable<BoltConnection> clients => isServer ? connections : Enumerable.Empty<BoltConnection>();
 
+    /// <summary>The cloud's rooms; a server on this machine (one with a port) is reached by its port instead.</summary>
     public static Map<Guid, UdpSession> SessionList
-        => new Map<Guid, UdpSession>(BoltHost.rooms.Select(r => new KeyValuePair<Guid, UdpSession>(r.Session.Id, r.Session)));
+        => new Map<Guid, UdpSession>(BoltHost.rooms.Where(r => r.Port == 0 || r.Own).Select(r => new KeyValuePair<Guid, UdpSession>(r.Session.Id, r.Session)));
 
     public static void SetPrefabPool(IPrefabPool prefabPool) => pool = prefabPool;
 
@@ -370,7 +371,7 @@ public static class BoltNetwork
 
     internal static void SessionsChanged()
     {
-        if (isClient) Later(() => Each(l => l.SessionListUpdated(SessionList)));
+        if (isClient) Later(() => { if (connectionList.Count == 0) Each(l => l.SessionListUpdated(SessionList)); });
     }
 
     internal static BoltConnection Request(IProtocolToken token)

@@ -110,8 +110,6 @@ namespace UnityEngine
         static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true };
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, Options);
-
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), Options);
     }
 
     public static class Resources

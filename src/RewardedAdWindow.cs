@@ -46,7 +46,6 @@ public class RewardedAdWindow : MonoBehaviour
         Match.hasCompletedMatch = false;
         Service.Ads.RewardedVideoAdWatchedSuccessfully += CloseRewardedAdPrompt;
         subscribed = true;
-        rewardedAdButton.onClick.AddListener(ShowAd);
         SetUpWindow(Service.RewardedAdManager.FinalPrize, "Need a bigger boat?");
         ShowWindow();
     }

@@ -71,6 +71,7 @@ public class Configs
             go.tag = "PickUp";
             go.AddComponent<SphereCollider>();
             var id = go.AddComponent<PickUpID>();
+            id.presetId = "";
             id.score = 10;
             id.spawnWeight = 1;
             id.spawnWindow = new Vector2(0, 600);

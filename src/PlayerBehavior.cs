@@ -61,6 +61,14 @@ public class PlayerBehavior : Bolt.EntityBehaviour<IPlayerState>
         playerCanvas.ActionButton.shootRadar = radar;
         actionSlider = GameObject.FindGameObjectWithTag("ActionSlider").GetComponent<ActionSliderPanel>();
         actionSlider.SetTarget(transform);
+
+        // ClientCallbacks wires a client's own player; on the server (and in single player) it does
+        // not run, so the host's player takes the joystick and the camera here.
+        if (BoltNetwork.isServer)
+        {
+            GameObject.FindWithTag("Joystick").GetComponent<OnscreenJoyStick>().JoyStickMoved += OnJoystickMoved;
+            Camera.main.GetComponent<FollowCam>().TargettoFollow(transform);
+        }
     }
 
     public void OnJoystickMoved(Vector2 direction, float magnitude)

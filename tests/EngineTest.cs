@@ -59,6 +59,21 @@ public abstract class EngineTest
         return configs;
     }
 
+    /// <summary>Quick play with no room to join: a single-player match against bots.</summary>
+    protected static Configs SinglePlayerMatch(float matchTime = 60)
+    {
+        var configs = new Configs();
+        configs.Game.gameData.MatchMaking.randomServerChance = 0;
+        configs.Game.gameData.Match.matchTime = matchTime;
+        StartMenu(configs);
+        Program.Command("click QuickPlayButton");
+        UntilMatch();
+        Engine.Frames(3);
+        return configs;
+    }
+
+    protected static PlayerBehavior Player(int index) => PlayerObjectRegistry.players[index].character.GetComponent<PlayerBehavior>();
+
     /// <summary>Runs frames until a match has begun on this peer.</summary>
     protected static void UntilMatch() => Assert.That(Engine.RunUntil(() => GameObject.FindGameObjectWithTag("GameData") != null, 20), "the match started");
 

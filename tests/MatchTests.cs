@@ -6,19 +6,7 @@ using UnityEngine;
 
 public class MatchTests : EngineTest
 {
-    static Configs SinglePlayerMatch(float matchTime = 60)
-    {
-        var configs = new Configs();
-        configs.Game.gameData.MatchMaking.randomServerChance = 0;
-        configs.Game.gameData.Match.matchTime = matchTime;
-        StartMenu(configs);
-        Program.Command("click QuickPlayButton");
-        UntilMatch();
-        Engine.Frames(3);
-        return configs;
-    }
-
-    static PlayerInfo Info(int player) => PlayerObjectRegistry.players[player].character.GetComponent<PlayerBehavior>().state.PlayerInfo;
+    static PlayerInfo Info(int player) => Player(player).state.PlayerInfo;
 
     [Test]
     public void J08_MatchStartSpawnsEveryoneAndHandlesLeavers()

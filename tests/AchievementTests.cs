@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using NUnit.Framework;
+using UnityEngine;
 
 public class AchievementTests : EngineTest
 {
@@ -27,6 +28,22 @@ public class AchievementTests : EngineTest
         Service.AchievementTracker.UpdateDaysAchievements();
         Assert.That(completed, Is.EqualTo(new[] { AchievementId.SharkScore, AchievementId.AdWatch, AchievementId.FinishFirst, AchievementId.PlayAgain }));
         Assert.That(Service.Progress.Achievements.Values.All(p => p.claimed));
+    }
+
+    [Test]
+    public void J16_AchievementAlertsQueueWithTheirTextAndReward()
+    {
+        StartMenu();
+        Service.Progress.UpdateExperienceWithScore(150);
+        Service.Progress.AdsWatched.Value = 3;
+        Service.AchievementTracker.UpdateAdWatchAchievements();
+        Assert.That(Find("AchievementAlert").activeSelf);
+        Assert.That(Text("AchievementText"), Is.EqualTo("Earn SP in matches"));
+        Assert.That(Find("AchievementModel").transform.GetChild(0).name, Is.EqualTo("RewardSkin(Clone)"));
+        Engine.Seconds(3.1f);
+        Assert.That(Text("AchievementText"), Is.EqualTo("Watch rewarded videos"), "the queued alert follows");
+        Engine.Seconds(3.1f);
+        Assert.That(Find("AchievementAlert").activeSelf, Is.False);
     }
 
     [Test]

@@ -73,4 +73,43 @@ public class EffectsTests : EngineTest
         Assert.That(scroller.targetMaterial, Is.Not.SameAs(shared));
         Assert.That(shared.GetTextureOffset("_MainTex"), Is.EqualTo(Vector2.zero));
     }
+
+    [Test]
+    public void TheCameraFollowsAndZoomsAndDeathsSpawnEffects()
+    {
+        var target = new GameObject("Target").transform;
+        target.position = new Vector3(100, 0, 0);
+        FollowCam cam = null;
+        Engine.Build(() =>
+        {
+            cam = Make<FollowCam>();
+            cam.gameObject.AddComponent<Animator>();
+        });
+        Engine.Frames(1);
+        cam.TargettoFollow(target);
+        Engine.Seconds(1);
+        Assert.That(cam.transform.position, Is.EqualTo(target.position + cam.initCamOffset));
+        cam.AddSetOffset();
+        Engine.Seconds(1.1f);
+        Assert.That(cam.transform.localPosition.z, Is.EqualTo(0), "the camera sits at the end of the arm");
+        Assert.That(cam.transform.parent.localPosition.z, Is.EqualTo(-20).Within(1e-3), "the arm pulled back");
+
+        var configs = new Configs();
+        Scenes.Register(configs);
+        BoltLauncher.StartServer(-1);
+        var player = BoltNetwork.Instantiate(BoltPrefabs.Player, null, Vector3.zero, Quaternion.identity).GetComponent<PlayerBehavior>();
+        OnDeathEvent death = null;
+        Engine.Build(() =>
+        {
+            death = Make<OnDeathEvent>();
+            death.sharkDeathVFX = Engine.Prefab(() => new GameObject("SharkDeath"));
+            death.boatDeathVFX = Engine.Prefab(() => new GameObject("BoatDeath"));
+        });
+        death.SendMessage("OnTriggerEnter", player.radar.GetComponent<Collider>());
+        Assert.That(GameObject.Find("BoatDeath(Clone)") ?? GameObject.Find("SharkDeath(Clone)"), Is.Null, "a radar entering is no death");
+        death.SendMessage("OnTriggerEnter", player.healthBar.gameObject.AddComponent<SphereCollider>());
+        player.state.PlayerInfo.IsShark = true;
+        death.SendMessage("OnTriggerEnter", player.healthBar.GetComponent<Collider>());
+        Assert.That(GameObject.Find("BoatDeath(Clone)") != null && GameObject.Find("SharkDeath(Clone)") != null);
+    }
 }

@@ -47,6 +47,29 @@ public class LayoutTests : EngineTest
         Assert.That(rect.anchoredPosition, Is.EqualTo(new Vector2(10, 10)));
     }
 
+    [Test]
+    public void PortraitAndLandscapeElementsSwitch()
+    {
+        GameObject portrait = null, landscape = null;
+        Engine.Build(() =>
+        {
+            portrait = new GameObject("Portrait");
+            landscape = new GameObject("Landscape");
+            Make<UIElementOrientationToggler>().elementCouples = new[]
+            {
+                new UIElementOrientationToggler.UIElementCouple { portraitElement = portrait, landscapeElement = landscape }
+            };
+        });
+        Engine.Frames(1);
+        Assert.That(portrait.activeSelf && !landscape.activeSelf);
+        Engine.SetScreen(1920, 1080);
+        Engine.Frames(1);
+        Assert.That(!portrait.activeSelf && landscape.activeSelf);
+        Engine.SetScreen(1000, 1000);
+        Engine.Frames(1);
+        Assert.That(!portrait.activeSelf && landscape.activeSelf, "square changes nothing");
+    }
+
     [TestCase("iPhone10,3", 1125, 2436, -30)]
     [TestCase("Pixel 4", 1125, 2436, 0)]
     [TestCase("iPhone8,1", 750, 1334, 0)]

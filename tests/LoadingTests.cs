@@ -4,6 +4,7 @@ using CALDEZO.Tests;
 using NUnit.Framework;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class LoadingTests : EngineTest
 {
@@ -39,5 +40,40 @@ public class LoadingTests : EngineTest
         }
         Assert.That(seen, Is.SubsetOf(new[] { "Txt_Message1", "Txt_Message2", "Txt_Message3" }.Select(id => Services.GetTranslationByID(Services.LocalizationTab.Loading, id))));
         Assert.That(seen, Has.Count.GreaterThan(1));
+    }
+
+    [Test]
+    public void LoadingScreenShowsItsImageAndATipAndTheBarClimbsByStep()
+    {
+        var sprite = new Sprite();
+        Engine.AddResource("Loading/Shark", sprite);
+        LoadingScreen screen = null;
+        Image holder = null;
+        Text tip = null;
+        Engine.Build(() =>
+        {
+            screen = Make<LoadingScreen>();
+            holder = Make<Image>("ScreenImage", screen.gameObject);
+            holder.gameObject.SetActive(false);
+            tip = Make<Text>("Tip", screen.gameObject);
+            screen.SetPrivateField("Loading/Shark", "ImageName");
+            screen.SetPrivateField(holder, "screenHolder");
+            screen.SetPrivateField(holder.gameObject, "LoadingGo");
+            screen.SetPrivateField(new[] { "tip a", "tip b" }, "tipMessages");
+            screen.SetPrivateField(tip, "currentText");
+        });
+        screen.OpenLoadingScreen(0.5f);
+        Assert.That(holder.gameObject.activeSelf, Is.False);
+        Engine.Seconds(0.6f);
+        Assert.That(holder.gameObject.activeSelf && holder.sprite == sprite);
+        Assert.That(tip.text, Is.AnyOf("tip a", "tip b"));
+
+        var bar = new LoadingLerp();
+        for (var step = 0; step < 5; step++)
+        {
+            for (var frame = 0; frame < 300; frame++) bar.Tick();
+            Assert.That(bar.CurrentVal, Is.EqualTo(new[] { 0.09f, 0.24f, 0.65f, 0.88f, 0.88f }[step]).Within(1e-4));
+            bar.Step();
+        }
     }
 }

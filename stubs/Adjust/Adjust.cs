@@ -1,7 +1,6 @@
 // Stand-in for the Adjust SDK: start keeps the config; a tracked event is answered on a later frame by
 // the config's success delegate with the event's callback id. Nothing is sent.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace com.adjust.sdk
@@ -51,17 +50,13 @@ namespace com.adjust.sdk
         static AdjustConfig config;
 
         [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void Hook() => Engine.Resetting += () => { config = null; Tracked.Clear(); };
-
-        /// <summary>The events tracked so far, by token, for the host to read.</summary>
-        public static List<string> Tracked { get; } = new List<string>();
+        internal static void Hook() => Engine.Resetting += () => config = null;
 
         public static void start(AdjustConfig adjustConfig) => config = adjustConfig;
 
         public static void trackEvent(AdjustEvent adjustEvent)
         {
             if (config == null) return;
-            Tracked.Add(adjustEvent.EventToken);
             var success = config.success;
             Engine.Later(0, () => success?.Invoke(new AdjustEventSuccess { EventToken = adjustEvent.EventToken, CallbackId = adjustEvent.CallbackId }));
         }

@@ -126,7 +126,6 @@ public class BoltEntity : MonoBehaviour
     [NonSerialized] internal object State;
 
     public IProtocolToken attachToken { get; private set; }
-    public bool isAttached { get; private set; }
     public bool hasControl { get; private set; }
     public bool isControlled { get; private set; }
     public BoltConnection controller { get; private set; }
@@ -138,7 +137,6 @@ public class BoltEntity : MonoBehaviour
         var stateType = behaviours.Select(b => b.StateType).FirstOrDefault();
         if (stateType != null)
             State = Activator.CreateInstance(stateType.Assembly.GetTypes().First(t => stateType.IsAssignableFrom(t) && t.IsClass && !t.IsAbstract));
-        isAttached = true;
         foreach (var b in behaviours) Engine.Guard(b.Attached);
     }
 

@@ -6,26 +6,20 @@ namespace Helpshift
 {
     public class HelpshiftUser
     {
-        HelpshiftUser(string identifier, string email)
-        {
-            Identifier = identifier;
-            Email = email;
-        }
+        HelpshiftUser(string identifier) => Identifier = identifier;
 
         public string Identifier { get; }
-        public string Email { get; }
 
         public class Builder
         {
-            readonly string identifier, email;
+            readonly string identifier;
 
             public Builder(string identifier, string email)
             {
                 this.identifier = identifier;
-                this.email = email;
             }
 
-            public HelpshiftUser build() => new HelpshiftUser(identifier, email);
+            public HelpshiftUser build() => new HelpshiftUser(identifier);
         }
     }
 

@@ -119,7 +119,6 @@ public class IronSource
     public string UserId { get; private set; }
     public bool Paused { get; private set; }
     public int InterstitialsShown { get; private set; }
-    public int RewardedVideosShown { get; private set; }
     public bool BannerShown { get; private set; }
     /// <summary>Host side: shows fail, as when the network has no ad to fill them.</summary>
     public bool FailShows { get; set; }
@@ -163,7 +162,6 @@ public class IronSource
             IronSourceEvents.RewardedShowFailed();
             return;
         }
-        RewardedVideosShown++;
         IronSourceEvents.ShowRewarded();
     }
 

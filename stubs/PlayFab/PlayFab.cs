@@ -24,8 +24,6 @@ namespace PlayFab
 
     public static class PlayFabClientAPI
     {
-        public static bool IsClientLoggedIn() => PlayFabHost.player != null;
-
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
             => PlayFabHost.Answer(false, errorCallback, () =>
             {

@@ -9,7 +9,7 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         /// <summary>The first enabled camera tagged "MainCamera".</summary>
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
     }
 
     public sealed class Light : Behaviour
@@ -67,10 +67,7 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
     }
 
-    public class Collision
-    {
-        public GameObject gameObject { get; set; }
-    }
+    public class Collision { }
 
     public sealed class ParticleSystem : Component { }
 

@@ -157,8 +157,6 @@ namespace UnityEngine
                 Engine.Call(behaviour, methodName, value == null ? Array.Empty<object>() : new[] { value });
         }
 
-        public bool CompareTag(string other) => tag == other;
-
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
@@ -184,7 +182,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-        public bool CompareTag(string other) => go.tag == other;
         public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 

@@ -92,14 +92,10 @@ namespace UnityEngine
         public static void DeleteAll() { values.Clear(); Save(); }
 
         public static void SetInt(string key, int value) => Set(key, "i" + value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, "f" + value.ToString(CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s" + value);
 
         public static int GetInt(string key, int defaultValue = 0)
             => values.TryGetValue(key, out var v) && v[0] == 'i' ? int.Parse(v.Substring(1), CultureInfo.InvariantCulture) : defaultValue;
-
-        public static float GetFloat(string key, float defaultValue = 0)
-            => values.TryGetValue(key, out var v) && v[0] == 'f' ? float.Parse(v.Substring(1), CultureInfo.InvariantCulture) : defaultValue;
 
         public static string GetString(string key, string defaultValue = "")
             => values.TryGetValue(key, out var v) && v[0] == 's' ? v.Substring(1) : defaultValue;

@@ -31,7 +31,7 @@ public class AchievementTests : EngineTest
     }
 
     [Test]
-    public void J16_AchievementAlertsQueueWithTheirTextAndReward()
+    public void AlertsQueueWithTheirTextAndReward()
     {
         StartMenu();
         Service.Progress.UpdateExperienceWithScore(150);
@@ -59,7 +59,7 @@ public class AchievementTests : EngineTest
     }
 
     [Test]
-    public void J24_AchievementLookupById()
+    public void AchievementLookupById()
     {
         var config = new Configs().Achievements;
         Assert.That(config.GetWithId(AchievementId.AdWatch).Amount, Is.EqualTo(3));

@@ -136,7 +136,7 @@ public class MatchTests : EngineTest
     [TestCase(499, 4)]
     [TestCase(500, 2)]
     [TestCase(-10, 2)]
-    public void J24_BotDifficultyTiers(int experience, int ratio)
+    public void BotDifficultyTiers(int experience, int ratio)
     {
         Assert.That(new Configs().Game.gameData.Match.botDifficulty.GetDifficultySettings(experience).pickupRatio, Is.EqualTo(ratio));
     }

@@ -9,6 +9,30 @@ using UnityEngine;
 public class MenuTests : EngineTest
 {
     [Test]
+    public void J01_ConsentGatesTheMenuOnce()
+    {
+        Scenes.Register(new Configs());
+        Engine.LoadScene(Scenes.Consent);
+        Engine.Frames(2);
+        Assert.That(Find("LegalNotice").activeSelf);
+        Program.Command("click AcceptButton");
+        Assert.That(Prefs.HasKey("Consented"), Is.False, "Accept waits for the tick");
+
+        Program.Command("click ConsentToggle");
+        Program.Command("click AcceptButton");
+        Assert.That(Prefs.GetBool("Consented") && GDPRAcceptance.Accepted);
+        Engine.Seconds(0.4f);
+        Assert.That(Engine.ActiveScene, Is.EqualTo(Scenes.Consent));
+        Engine.Seconds(0.2f);
+        Assert.That(Engine.ActiveScene, Is.EqualTo(Scenes.Menu));
+
+        Engine.LoadScene(Scenes.Consent);
+        Assert.That(Find("LegalNotice").activeSelf, Is.False, "a later launch skips the notice");
+        Engine.Seconds(0.6f);
+        Assert.That(Engine.ActiveScene, Is.EqualTo(Scenes.Menu));
+    }
+
+    [Test]
     public void J02_MenuStartSignsInAndSetsUpTheAccount()
     {
         GDPRAcceptance.Accepted = true;

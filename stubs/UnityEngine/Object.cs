@@ -187,7 +187,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        [NonSerialized] private bool isEnabled = true;
+        private bool isEnabled = true;
 
         public bool enabled
         {

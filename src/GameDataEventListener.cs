@@ -49,11 +49,11 @@ public class GameDataEventListener : MonoBehaviour
         for (var place = 0; place < ranking.Count; place++)
         {
             var player = ranking[place];
-            var points = placements.placementPoints[Mathf.Min(place, placements.placementPoints.Count - 1)];
+            var points = placements.placementPoints[place];
             var isMine = player.entity == myPlayer;
             var name = (player.entity.attachToken as SkinToken)?.pName;
             ui.AddPlayer(string.IsNullOrEmpty(name) ? "Player " + (place + 1) : name, player.state.PlayerInfo.Score, points,
-                colors.PlayerColors[place % colors.PlayerColors.Count], isMine);
+                colors.PlayerColors[place], isMine);
 
             if (isMine)
                 RecordResult(place, points);

@@ -53,7 +53,7 @@ public class ServerCallbacks : MonoBehaviour
 
     private static PlayerObject Spawn(PlayerObject player, List<Vector3> spawns, bool isBot, SkinToken skins)
     {
-        player.startPos = spawns[PlayerObjectRegistry.players.Count % spawns.Count];
+        player.startPos = spawns[PlayerObjectRegistry.players.Count];
         player.Spawn(player.startPos, isBot, skins);
         PlayerObjectRegistry.players.Add(player);
         return player;

@@ -11,7 +11,6 @@ namespace com.adjust.sdk
 
     public class AdjustEventSuccess
     {
-        public string EventToken { get; set; }
         public string CallbackId { get; set; }
     }
 
@@ -19,17 +18,9 @@ namespace com.adjust.sdk
     {
         internal Action<AdjustEventSuccess> success;
 
-        public AdjustConfig(string appToken, AdjustEnvironment environment)
-        {
-            AppToken = appToken;
-            Environment = environment;
-        }
+        public AdjustConfig(string appToken, AdjustEnvironment environment) { }
 
-        public string AppToken { get; }
-        public AdjustEnvironment Environment { get; }
-        public AdjustLogLevel LogLevel { get; private set; } = AdjustLogLevel.Info;
-
-        public void setLogLevel(AdjustLogLevel logLevel) => LogLevel = logLevel;
+        public void setLogLevel(AdjustLogLevel logLevel) { }
 
         public void setEventSuccessDelegate(Action<AdjustEventSuccess> eventSuccessDelegate, string sceneName = "Adjust")
             => success = eventSuccessDelegate;
@@ -37,9 +28,8 @@ namespace com.adjust.sdk
 
     public class AdjustEvent
     {
-        public AdjustEvent(string eventToken) => EventToken = eventToken;
+        public AdjustEvent(string eventToken) { }
 
-        public string EventToken { get; }
         public string CallbackId { get; private set; }
 
         public void setCallbackId(string callbackId) => CallbackId = callbackId;
@@ -58,7 +48,7 @@ namespace com.adjust.sdk
         {
             if (config == null) return;
             var success = config.success;
-            Engine.Later(0, () => success?.Invoke(new AdjustEventSuccess { EventToken = adjustEvent.EventToken, CallbackId = adjustEvent.CallbackId }));
+            Engine.Later(0, () => success?.Invoke(new AdjustEventSuccess { CallbackId = adjustEvent.CallbackId }));
         }
     }
 }

@@ -35,14 +35,9 @@ namespace UdpKit
 
     public struct UdpEndPoint
     {
-        public readonly UdpIPv4Address Address;
         public readonly ushort Port;
 
-        public UdpEndPoint(UdpIPv4Address address, ushort port)
-        {
-            Address = address;
-            Port = port;
-        }
+        public UdpEndPoint(UdpIPv4Address address, ushort port) => Port = port;
     }
 
     public enum UdpSessionSource { Photon, Lan }

@@ -117,7 +117,6 @@ public class IronSource
     bool initialized, interstitialReady, rewardedAvailable;
 
     public string UserId { get; private set; }
-    public bool Paused { get; private set; }
     public int InterstitialsShown { get; private set; }
     public bool BannerShown { get; private set; }
     /// <summary>Host side: shows fail, as when the network has no ad to fill them.</summary>
@@ -126,7 +125,7 @@ public class IronSource
     public string getAdvertiserId() => "advertiser-" + SystemInfo.deviceUniqueIdentifier;
     public void validateIntegration() => Debug.Log("[IronSource stand-in] integration valid");
     public void setUserId(string userId) => UserId = userId;
-    public void onApplicationPause(bool paused) => Paused = paused;
+    public void onApplicationPause(bool paused) { }
 
     /// <summary>Rewarded videos become available on a later frame.</summary>
     public void init(string appKey, params string[] adUnits)

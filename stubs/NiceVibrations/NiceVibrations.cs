@@ -9,13 +9,12 @@ namespace MoreMountains.NiceVibrations
     public static class MMVibrationManager
     {
         [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void Hook() => Engine.Resetting += () => { Played.Clear(); iOSHapticsInitialized = false; };
+        internal static void Hook() => Engine.Resetting += () => Played.Clear();
 
         public static List<HapticTypes> Played { get; } = new List<HapticTypes>();
-        public static bool iOSHapticsInitialized { get; private set; }
 
-        public static void iOSInitializeHaptics() => iOSHapticsInitialized = true;
-        public static void iOSReleaseHaptics() => iOSHapticsInitialized = false;
+        public static void iOSInitializeHaptics() { }
+        public static void iOSReleaseHaptics() { }
         public static void Haptic(HapticTypes type) => Played.Add(type);
     }
 }

@@ -35,7 +35,6 @@ namespace PlayFab
                 var asked = request.InfoRequestParameters ?? new GetPlayerCombinedInfoRequestParams();
                 resultCallback(new LoginResult
                 {
-                    PlayFabId = account.PlayFabId,
                     NewlyCreated = isNew,
                     InfoResultPayload = new GetPlayerCombinedInfoResultPayload
                     {
@@ -86,7 +85,7 @@ namespace PlayFab
             => PlayFabHost.Answer(true, errorCallback, () =>
             {
                 PlayFabHost.player.Events.Add(request.EventName);
-                resultCallback(new WriteEventResponse { EventId = Guid.NewGuid().ToString("N") });
+                resultCallback(new WriteEventResponse());
                 return true;
             });
 
@@ -117,7 +116,6 @@ namespace PlayFab
             public Account(string customId) => CustomId = customId;
 
             public string CustomId { get; }
-            public string PlayFabId { get; } = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
             public Dictionary<string, string> Data { get; } = new Dictionary<string, string>();
             public List<string> Inventory { get; } = new List<string>();
             public List<string> Events { get; } = new List<string>();
@@ -196,7 +194,6 @@ namespace PlayFab.ClientModels
 
     public class LoginResult
     {
-        public string PlayFabId;
         public bool NewlyCreated;
         public GetPlayerCombinedInfoResultPayload InfoResultPayload;
     }
@@ -254,10 +251,7 @@ namespace PlayFab.ClientModels
         public Dictionary<string, object> Body;
     }
 
-    public class WriteEventResponse
-    {
-        public string EventId;
-    }
+    public class WriteEventResponse { }
 
     public class AndroidDevicePushNotificationRegistrationRequest
     {

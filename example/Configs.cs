@@ -164,7 +164,10 @@ public class Configs
         parts.animator = go.AddComponent<Animator>();
         parts.foamTrail = go.AddComponent<TrailRenderer>();
         parts.sharkBody = Part<ObservableCollider>("SharkBody", go);
+        parts.sharkBody.gameObject.AddComponent<SphereCollider>().radius = 6;
         parts.sharkMouth = Part<ObservableCollider>("SharkMouth", go);
+        parts.sharkMouth.transform.localPosition = new Vector3(0, 0, 2);
+        parts.sharkMouth.gameObject.AddComponent<SphereCollider>().radius = 3;
         parts.sharkBiteVFX = Part<ParticleSystem>("BiteVFX", go);
     });
 
@@ -172,6 +175,7 @@ public class Configs
     {
         var parts = go.AddComponent<BoatSkinReferences>();
         parts.boatBody = Part<ObservableCollider>("Hull", go);
+        parts.boatBody.gameObject.AddComponent<SphereCollider>().radius = 5;
         parts.baseBoat = Part("BaseBoat", go);
         parts.secondBoat = Part("SecondBoat", go, false);
         parts.thirdBoat = Part("ThirdBoat", go, false);

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The start: plays the engine's part. It loads the first scene, runs frames, and reads the player's
 /// input from standard input, one command a line:
-///   click NAME | type NAME TEXT | wait SECONDS | show NAME | quit
+///   click NAME | type NAME TEXT | drag NAME DX DY | wait SECONDS | show NAME | quit
 /// The first argument without '=' is the save folder (default: the working folder); arguments such
 /// as netMode=client are the game's own.
 /// </summary>
@@ -57,15 +57,44 @@ public static class Program
                 field.text = words.Length > 2 ? words[2] : "";
                 field.OnDeselect(null);
                 return;
+            case "drag" when target?.GetComponent<OnscreenJoyStick>() != null && words.Length > 2:
+                // Lets go of the last drag, then presses and drags by DX, DY pixels and holds there.
+                var stick = target.GetComponent<OnscreenJoyStick>();
+                var by = words[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+                stick.OnPointerUp(null);
+                if (by[0] == 0 && by[1] == 0) return;
+                stick.OnPointerDown(new PointerEventData { position = Vector2.zero });
+                stick.OnDrag(new PointerEventData { position = new Vector2(by[0], by[1]) });
+                return;
             case "show" when target != null:
-                var text = target.GetComponent<TMP_Text>()?.text ?? target.GetComponent<Text>()?.text ?? target.GetComponent<TMP_InputField>()?.text;
-                Console.WriteLine($"{words[1]}: {(target.activeInHierarchy ? "shown" : "hidden")}{(text == null ? "" : $" \"{text}\"")}");
+                Console.WriteLine($"{words[1]}: {(target.activeInHierarchy ? "shown" : "hidden")}{Describe(target)}");
+                Show(target.transform, "  ");
                 return;
             default:
                 Console.WriteLine(target == null && words.Length > 1
                     ? $"Nothing named {words[1]} in this scene"
-                    : "Commands: click NAME, type NAME TEXT, wait SECONDS, show NAME, quit");
+                    : "Commands: click NAME, type NAME TEXT, drag NAME DX DY, wait SECONDS, show NAME, quit");
                 return;
         }
+    }
+
+    /// <summary>The objects under an object, one line each.</summary>
+    static void Show(Transform parent, string indent)
+    {
+        for (var i = 0; i < parent.childCount; i++)
+        {
+            var child = parent.GetChild(i);
+            var description = Describe(child.gameObject);
+            Console.WriteLine($"{indent}{child.name}{(child.gameObject.activeInHierarchy ? "" : " (hidden)")}{(description.Length > 0 ? ":" : "")}{description}");
+            Show(child, indent + "  ");
+        }
+    }
+
+    /// <summary>An object's text, or where it is when it is not UI.</summary>
+    static string Describe(GameObject target)
+    {
+        var text = target.GetComponent<TMP_Text>()?.text ?? target.GetComponent<Text>()?.text ?? target.GetComponent<TMP_InputField>()?.text;
+        if (text != null) return $" \"{text}\"";
+        return target.transform is RectTransform ? "" : $" at {target.transform.position}";
     }
 }

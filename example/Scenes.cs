@@ -97,12 +97,20 @@ public static class Scenes
             .With("playerIndicator", Child<Image>("You", entry).gameObject);
         matchUi.finishEntry = entry;
         var holders = new List<AnimationHolder> { Holder(UiEvents.FinishLeaderBoard, board) };
-        foreach (var e in new[] { UiEvents.scoreUp, UiEvents.KillShot, UiEvents.NewJaws, UiEvents.EatenScreen, UiEvents.GameOverScreen, UiEvents.RespawnIn, UiEvents.LastSeconds })
+        foreach (var e in new[] { UiEvents.NewJaws, UiEvents.EatenScreen, UiEvents.GameOverScreen, UiEvents.RespawnIn, UiEvents.LastSeconds })
         {
             var holder = Hidden(e.ToString(), matchCanvas);
             Child<TextMeshProUGUI>(e + "Text", holder);
             holders.Add(Holder(e, holder));
         }
+        // The toasts are prefabs that MatchUI clones under the toast canvas.
+        foreach (var e in new[] { UiEvents.scoreUp, UiEvents.KillShot })
+            holders.Add(Holder(e, Engine.Prefab(() =>
+            {
+                var toast = new GameObject(e.ToString(), typeof(RectTransform));
+                Child<TextMeshProUGUI>(e + "Text", toast);
+                return toast;
+            })));
         var blood = Hidden("Blood", matchCanvas);
         blood.AddComponent<CanvasGroup>();
         matchUi.With("timerText", Child<TextMeshProUGUI>("Timer", matchCanvas)).With("startTimerText", Child<TextMeshProUGUI>("StartTimer", matchCanvas))

@@ -1,5 +1,6 @@
 // Stand-in for the engine's built-in components and assets (camera, light, audio, physics shapes,
-// renderers, animator): they keep state only; nothing is drawn, played or simulated.
+// renderers, animator): they keep state only; nothing is drawn or played. Of physics only the engine's
+// trigger pass between enabled sphere colliders runs (Engine.Triggers).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -50,7 +50,9 @@ public class Configs
         });
 
         Growth.With("firstBoatEvolution", 2).With("secondBoatEvolution", 4).With("firstBulletSpeed", 60f).With("bulletSpeedIncrement", 5f)
-            .With("boatGrowth", Enumerable.Range(0, 6).Select(level => new GrowInfo().With("damage", 5 + level).With("score", 50 * level)).ToList());
+            .With("boatGrowth", Enumerable.Range(0, 6).Select(level => new GrowInfo().With("damage", 5 + level).With("score", 50 * level)).ToList())
+            .With("sharkGrowth", Enumerable.Range(0, 3).Select(step => new SharkGrowInfo().With("score", 100 * step).With("size", 1 + 0.5f * step)).ToList())
+            .With("baseBoatScore", 50).With("baseSharkScore", 100);
         Growth.generateBulletSpeeds();
         Ranks.ranks = new List<RankConfig.rank>();
         Ranks.GenerateAllLevels();
@@ -75,6 +77,7 @@ public class Configs
             id.score = 10;
             id.spawnWeight = 1;
             id.spawnWindow = new Vector2(0, 600);
+            id.locationWeights = new LocationWeight { inner = 4, middle = 1 };
         });
         Player = PlayerPrefab();
         GameData = Prefab("GameData", go =>

@@ -15,6 +15,9 @@ public class PlayerInfo
     public bool IsShark { get; set; }
     public bool IsDisabled { get; set; }
     public int Score { get; set; }
+    /// <summary>The shark's growth step, zero-based.</summary>
+    public int SharkLevel { get; set; }
+    public int Health { get; set; }
 }
 
 public interface IPlayerState

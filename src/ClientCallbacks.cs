@@ -8,8 +8,8 @@ using System;
 using UnityEngine.UI;
 
 /// <summary>
-/// Registered by Bolt only when this peer runs as a client, so every handler here reacts to
-/// server-sent events and never runs on the server.
+/// Registered by Bolt when this peer runs as a client; on the server ServerCallbacks adds one for the
+/// host's own view. Every handler here reacts to server-sent events.
 /// </summary>
 [BoltGlobalBehaviour(BoltNetworkModes.Client)]
 public class ClientCallbacks : GlobalEventListener
@@ -420,6 +420,9 @@ public class ClientCallbacks : GlobalEventListener
         {
             sharkPointer.SetTarget(evnt.EntityToTransform.transform);
         }
+
+        gameData.myPlayer.GetComponent<PlayerBehavior>().playerCanvas.BecomeJaws((evnt.EntityToTransform.attachToken as SkinToken).pName,
+            gameData.Colors.PlayerColors[Array.IndexOf(FindObjectsOfType<PlayerBehavior>(), player)]);
 
     }
 

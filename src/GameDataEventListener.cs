@@ -19,6 +19,10 @@ public class GameDataEventListener : MonoBehaviour
 
     public bool IsGameOver { get; private set; }
 
+    public float TimeLeft => timeLeft;
+
+    public PlayerColorConfig Colors => colors;
+
     private void Start()
     {
         var match = FindObjectOfType<Match>();

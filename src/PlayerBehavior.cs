@@ -4,8 +4,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The player entity: a boat that can become the shark. It moves by the joystick while this peer
-/// controls it, collects pickups, takes bullets as the shark, and sets up its radar and UI.
-/// ClientCallbacks fills the skin parts when the entity arrives.
+/// controls it (on the server a bot moves toward its radar's target), collects pickups, eats boats and
+/// takes bullets as the shark, and sets up its radar and UI. ClientCallbacks fills the skin parts when
+/// the entity arrives; ServerCallbacks settles scores on the server.
 /// </summary>
 public class PlayerBehavior : Bolt.EntityBehaviour<IPlayerState>
 {
@@ -61,14 +62,6 @@ public class PlayerBehavior : Bolt.EntityBehaviour<IPlayerState>
         playerCanvas.ActionButton.shootRadar = radar;
         actionSlider = GameObject.FindGameObjectWithTag("ActionSlider").GetComponent<ActionSliderPanel>();
         actionSlider.SetTarget(transform);
-
-        // ClientCallbacks wires a client's own player; on the server (and in single player) it does
-        // not run, so the host's player takes the joystick and the camera here.
-        if (BoltNetwork.isServer)
-        {
-            GameObject.FindWithTag("Joystick").GetComponent<OnscreenJoyStick>().JoyStickMoved += OnJoystickMoved;
-            Camera.main.GetComponent<FollowCam>().TargettoFollow(transform);
-        }
     }
 
     public void OnJoystickMoved(Vector2 direction, float magnitude)
@@ -81,14 +74,33 @@ public class PlayerBehavior : Bolt.EntityBehaviour<IPlayerState>
     {
         radar.evo = Evolution();
 
-        if (!entity.hasControl || state.PlayerInfo.IsDisabled)
+        var match = gameConfig.gameData.Match;
+        if (state.PlayerInfo.IsShark)
+        {
+            healthBar.maxValue = match.shark.baseHealth + match.shark.healthIncreasePerLevel * state.PlayerInfo.SharkLevel;
+            healthBar.value = state.PlayerInfo.Health;
+        }
+
+        // A bot, which no peer controls, steers on the server toward its radar's target at full tilt.
+        if (BoltNetwork.isServer && !entity.isControlled)
+        {
+            var hasTarget = radar.botTarget.HasTarget();
+            var toward = hasTarget ? radar.botTarget.GameObject.transform.position - transform.position : Vector3.zero;
+            toward = new Vector3(toward.x, 0, toward.z).normalized;
+            OnJoystickMoved(new Vector2(toward.x, toward.z), hasTarget ? 1 : 0);
+        }
+        else if (!entity.hasControl)
         {
             return;
         }
 
-        var match = gameConfig.gameData.Match;
+        if (state.PlayerInfo.IsDisabled)
+        {
+            return;
+        }
+
         movement.baseSpeed = state.PlayerInfo.IsShark
-            ? match.shark.baseSpeed
+            ? match.shark.baseSpeed + state.PlayerInfo.SharkLevel * match.shark.speedIncreasePerLevel
             : match.boat.baseSpeed + state.PlayerInfo.BoatLevel * match.boat.speedIncreasePerLevel;
         movement.oldMovDir = movement.newMovDir;
         movement.newMovDir = new Vector3(joystickDirection.x, 0, joystickDirection.y);
@@ -129,18 +141,26 @@ public class PlayerBehavior : Bolt.EntityBehaviour<IPlayerState>
     }
 
     /// <summary>
-    /// A pickup's score goes to the player and, for the controlling peer, to the action meter of its
-    /// form. The server removes the pickup and tells every peer to remove it too.
+    /// A pickup's score goes to the player (on the server) and, for the controlling peer, to the action
+    /// meter of its form and a score toast. The server removes the pickup and tells every peer to remove
+    /// it too. The shark's mouth on an enabled boat's hull eats that boat, on the server.
     /// </summary>
     public void PickedUp(Collider other)
     {
+        var prey = other.GetComponentInParent<PlayerBehavior>();
+        if (prey != null)
+        {
+            if (BoltNetwork.isServer && state.PlayerInfo.IsShark && prey != this && !prey.state.PlayerInfo.IsShark
+                && !prey.state.PlayerInfo.IsDisabled && other.gameObject == prey.boatBody.gameObject)
+                FindObjectOfType<ServerCallbacks>().Eat(this, prey);
+            return;
+        }
+
         var pickUp = other.GetComponent<PickUpID>();
         if (pickUp == null)
             pickUp = other.GetComponentInParent<PickUpID>();
         if (pickUp == null)
             return;
-
-        state.PlayerInfo.Score += pickUp.score;
 
         if (entity.hasControl)
         {
@@ -148,10 +168,12 @@ public class PlayerBehavior : Bolt.EntityBehaviour<IPlayerState>
                 playerCanvas.ActionButton.AddSharkActionPoints(pickUp.score);
             else
                 playerCanvas.ActionButton.AddBoatActionPoints(pickUp.score);
+            playerCanvas.StartScoreUp(1f, pickUp.score);
         }
 
         if (BoltNetwork.isServer)
         {
+            FindObjectOfType<ServerCallbacks>().AddScore(this, pickUp.score);
             var picked = ServerPickedUpEvent.Create();
             picked.InstanceId = pickUp.Id;
             picked.Send();
@@ -159,7 +181,10 @@ public class PlayerBehavior : Bolt.EntityBehaviour<IPlayerState>
         }
     }
 
-    /// <summary>Another player's bullet in the shark's body: its hit effect, its damage to the shooter's score.</summary>
+    /// <summary>
+    /// Another player's bullet in the shark's body: its hit effect, and on the server its damage off the
+    /// shark's health; the bullet that empties it is the shooter's kill shot.
+    /// </summary>
     public void OnSharkBodyEnter(Collider other)
     {
         var bullet = other.GetComponentInParent<Projectile>();
@@ -169,7 +194,12 @@ public class PlayerBehavior : Bolt.EntityBehaviour<IPlayerState>
         if (bullet.onHitVFX != null)
             Instantiate(bullet.onHitVFX, bullet.transform.position, bullet.transform.rotation);
 
-        bullet.owner.GetComponent<PlayerBehavior>().state.PlayerInfo.Score += bullet.damage;
         Destroy(bullet.gameObject);
+        if (!BoltNetwork.isServer || !state.PlayerInfo.IsShark)
+            return;
+
+        state.PlayerInfo.Health -= bullet.damage;
+        if (state.PlayerInfo.Health <= 0)
+            FindObjectOfType<ServerCallbacks>().KillShot(bullet.owner.GetComponent<PlayerBehavior>(), this);
     }
 }

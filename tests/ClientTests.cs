@@ -19,14 +19,22 @@ public class ClientTests : EngineTest
         return entity.GetComponent<PlayerBehavior>();
     }
 
-    [Test]
-    public void J09_AReceivedPlayerGetsItsSkinsAndThePeerItsControls()
+    /// <summary>A client's own player, or the host's, whose ServerCallbacks adds the same view.</summary>
+    [TestCase(false)]
+    [TestCase(true)]
+    public void J09_AReceivedPlayerGetsItsSkinsAndThePeerItsControls(bool host)
     {
-        var player = JoinAndReceivePlayer();
-        Assert.That(Object.FindObjectOfType<ClientCallbacks>(), Is.Not.Null);
+        PlayerBehavior player;
+        if (host)
+        {
+            SinglePlayerMatch();
+            player = Player(0);
+        }
+        else player = JoinAndReceivePlayer();
+        Assert.That(Object.FindObjectsOfType<ClientCallbacks>(), Has.Length.EqualTo(1));
         Assert.That(player.shark != null && player.ships != null && player.sharkMouth != null && player.boatBody != null);
         Assert.That(((SkinToken)player.entity.attachToken).sharkSkin, Is.EqualTo("Jaws"), "default skins");
-        Assert.That(GameObject.FindWithTag("MusicHumans").GetComponent<AudioSource>().isPlaying);
+        Assert.That(GameObject.FindWithTag(player.state.PlayerInfo.IsShark ? "MusicJaws" : "MusicHumans").GetComponent<AudioSource>().isPlaying);
         Assert.That(Camera.main.GetComponent<FollowCam>().target, Is.SameAs(player.transform));
         Assert.That(GameObject.FindGameObjectWithTag("GameData").GetComponent<GameDataEventListener>().myPlayer, Is.SameAs(player.entity));
 

@@ -60,9 +60,9 @@ public abstract class EngineTest
     }
 
     /// <summary>Quick play with no room to join: a single-player match against bots.</summary>
-    protected static Configs SinglePlayerMatch(float matchTime = 60)
+    protected static Configs SinglePlayerMatch(float matchTime = 60, Configs configs = null)
     {
-        var configs = new Configs();
+        configs ??= new Configs();
         configs.Game.gameData.MatchMaking.randomServerChance = 0;
         configs.Game.gameData.Match.matchTime = matchTime;
         StartMenu(configs);
@@ -73,6 +73,12 @@ public abstract class EngineTest
     }
 
     protected static PlayerBehavior Player(int index) => PlayerObjectRegistry.players[index].character.GetComponent<PlayerBehavior>();
+
+    /// <summary>The player the server made the shark.</summary>
+    protected static PlayerBehavior Shark() => PlayerObjectRegistry.players.Select(p => p.character.GetComponent<PlayerBehavior>()).Single(p => p.state.PlayerInfo.IsShark);
+
+    /// <summary>A boat other than the shark: the host's player if it is one.</summary>
+    protected static PlayerBehavior Boat() => Player(0).state.PlayerInfo.IsShark ? Player(1) : Player(0);
 
     /// <summary>Runs frames until a match has begun on this peer.</summary>
     protected static void UntilMatch() => Assert.That(Engine.RunUntil(() => GameObject.FindGameObjectWithTag("GameData") != null, 20), "the match started");

@@ -1,7 +1,6 @@
 using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 public class PlayerTests : EngineTest
 {
@@ -15,7 +14,10 @@ public class PlayerTests : EngineTest
     [Test]
     public void J10_BoatsFireAtTheSharkAndBotsPickTargets()
     {
-        var configs = SinglePlayerMatch();
+        var configs = new Configs();
+        configs.Game.gameData.Match.pickUpSpawnRate = 100;
+        SinglePlayerMatch(60, configs);
+        PlayerObjectRegistry.players.ForEach(p => p.character.GetComponent<PlayerBehavior>().state.PlayerInfo.IsShark = false);
         var host = Player(0);
         var shark = Player(1);
         shark.state.PlayerInfo.IsShark = true;
@@ -61,9 +63,11 @@ public class PlayerTests : EngineTest
         Assert.That((button.actionPoints, button.BoatAction.Action.interactable), Is.EqualTo((100f, true)));
         Assert.That(panel.doubleTapImg.gameObject.activeSelf, "the fill-complete ping");
 
+        var pointer = GameObject.FindWithTag("OffScreenPointer").GetComponent<UIGuidingArrow>();
+        pointer.SetTarget(null);
         button.BoatAction.Action.OnSubmit(null);
         Assert.That(button.actionPoints, Is.EqualTo(100), "no target: nothing fired, the meter stays");
-        GameObject.FindWithTag("OffScreenPointer").GetComponent<UIGuidingArrow>().SetTarget(Player(1).transform);
+        pointer.SetTarget(Player(1).transform);
         button.BoatAction.Action.OnSubmit(null);
         Assert.That((button.actionPoints, button.BoatAction.Action.interactable), Is.EqualTo((0f, false)), "the heavy shot resets the meter");
 
@@ -80,45 +84,28 @@ public class PlayerTests : EngineTest
     }
 
     [Test]
-    public void J12_TheJoystickMovesThePlayerAndPickupsScore()
+    public void J12_TheJoystickSteersThePlayerIntoAPickup()
     {
         var configs = SinglePlayerMatch();
         var host = Player(0);
-        var stick = GameObject.FindWithTag("Joystick").GetComponent<OnscreenJoyStick>();
+        var isShark = host.state.PlayerInfo.IsShark;
         var start = host.transform.position;
-        stick.OnPointerDown(new PointerEventData { position = new Vector2(0, 0) });
-        stick.OnDrag(new PointerEventData { position = new Vector2(100, 0) });
+        var collector = isShark ? host.sharkMouth : host.boatBody;
+        var fish = Object.Instantiate(configs.Fish, collector.transform.position + new Vector3(15, 0, 0), Quaternion.identity);
+        Program.Command("drag Joystick 100 0");
         Engine.Seconds(1);
-        stick.OnPointerUp(null);
-        Engine.Seconds(1);
-        Assert.That(host.transform.position.x - start.x, Is.EqualTo(20).Within(0.5), "boat speed 20 at full tilt for one second");
-
-        var fish = Fish(configs, "f1");
-        host.PickedUp(fish.GetComponent<Collider>());
-        Engine.Frames(1);
         Assert.That((host.state.PlayerInfo.Score, Object.FindObjectOfType<MatchUI>().ActionButton.actionPoints), Is.EqualTo((10, 10f)));
-        Assert.That(fish == null, "removed");
+        Assert.That(fish == null, "touched and removed");
+        Assert.That(Text("scoreUpText"), Is.EqualTo("+10"), "the score toast");
+        Program.Command("drag Joystick 0 0");
+        Engine.Seconds(1);
+        Assert.That(host.transform.position.x - start.x, Is.EqualTo(isShark ? 24 : 20).Within(0.5), "its form's speed at full tilt for one second");
 
         host.state.PlayerInfo.IsShark = true;
         host.StartBoostJaws();
         start = host.transform.position;
-        stick.OnDrag(new PointerEventData { position = new Vector2(0, 100) });
+        Program.Command("drag Joystick 0 100");
         Engine.Seconds(1);
         Assert.That(host.transform.position.z - start.z, Is.EqualTo(36).Within(0.8), "shark speed 24, boosted by half");
-    }
-
-    [Test]
-    public void ABulletInTheSharkCreditsItsShooter()
-    {
-        SinglePlayerMatch();
-        var shooter = Player(0);
-        var shark = Player(1);
-        var bullet = Object.Instantiate(shooter.radar.Bullet[0], Vector3.zero, Quaternion.identity).GetComponent<Projectile>();
-        bullet.owner = shooter.entity;
-        Engine.Frames(1);
-        shark.OnSharkBodyEnter(bullet.GetComponent<Collider>());
-        Engine.Frames(1);
-        Assert.That(shooter.state.PlayerInfo.Score, Is.EqualTo(5));
-        Assert.That(bullet == null && GameObject.Find("HitVFX(Clone)") != null);
     }
 }

@@ -150,7 +150,7 @@ public class PlayerBehavior : Bolt.EntityBehaviour<IPlayerState>
         var prey = other.GetComponentInParent<PlayerBehavior>();
         if (prey != null)
         {
-            if (BoltNetwork.isServer && state.PlayerInfo.IsShark && prey != this && !prey.state.PlayerInfo.IsShark
+            if (BoltNetwork.isServer && state.PlayerInfo.IsShark && !prey.state.PlayerInfo.IsShark
                 && !prey.state.PlayerInfo.IsDisabled && other.gameObject == prey.boatBody.gameObject)
                 FindObjectOfType<ServerCallbacks>().Eat(this, prey);
             return;

@@ -5,6 +5,7 @@ using System.Linq;
 using UdpKit;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine.UI;
 
 /// <summary>
@@ -60,10 +61,10 @@ public class ClientCallbacks : GlobalEventListener
         if (player != null)
         {
             // Exactly three drop points are parsed; fewer than nine numbers throws
-            // IndexOutOfRange, and float.Parse follows the current culture's decimal separator.
-            Vector3 dropPosition1 = new Vector3(float.Parse(splits[0]), float.Parse(splits[1]), float.Parse(splits[2]));
-            Vector3 dropPosition2 = new Vector3(float.Parse(splits[3]), float.Parse(splits[4]), float.Parse(splits[5]));
-            Vector3 dropPosition3 = new Vector3(float.Parse(splits[6]), float.Parse(splits[7]), float.Parse(splits[8]));
+            // IndexOutOfRange. The numbers are read invariantly, with a dot as decimal separator.
+            Vector3 dropPosition1 = new Vector3(float.Parse(splits[0], CultureInfo.InvariantCulture), float.Parse(splits[1], CultureInfo.InvariantCulture), float.Parse(splits[2], CultureInfo.InvariantCulture));
+            Vector3 dropPosition2 = new Vector3(float.Parse(splits[3], CultureInfo.InvariantCulture), float.Parse(splits[4], CultureInfo.InvariantCulture), float.Parse(splits[5], CultureInfo.InvariantCulture));
+            Vector3 dropPosition3 = new Vector3(float.Parse(splits[6], CultureInfo.InvariantCulture), float.Parse(splits[7], CultureInfo.InvariantCulture), float.Parse(splits[8], CultureInfo.InvariantCulture));
 
             player.pickupDropper.SpawnPickups(new Vector3[] { dropPosition1, dropPosition2, dropPosition3 }, ids);
         }

@@ -176,9 +176,9 @@ public class ServerCallbacks : MonoBehaviour
         disable.FinalSeconds = clock.TimeLeft < MatchConfig.respawnTimer;
         disable.Send();
 
-        // Whole numbers, written invariantly, read back the same in every culture.
+        // Written invariantly, as the handler reads them.
         var drops = new[] { 0f, 120f, 240f }.Select(a => player.transform.position + Around(a, dropDistance))
-            .Select(p => string.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", Mathf.Round(p.x), Mathf.Round(p.y), Mathf.Round(p.z)));
+            .Select(p => string.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", p.x, p.y, p.z));
         var drop = SpawnPickupOnCollision.Create();
         drop.Locations = string.Join(",", drops);
         drop.InstanceId = string.Join(",", NewPickUpId(), NewPickUpId(), NewPickUpId());

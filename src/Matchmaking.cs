@@ -244,14 +244,14 @@ public class Matchmaking : GlobalEventListener
             }
 
             // If BoltStartDone has not set didStart within 4 seconds, quick play falls back to
-            // single-player.
+            // single-player, unless StopMatchmaking has cleared isQuick in the meantime.
             StartCoroutine(CheckTimeElapsed());
         }
         
         IEnumerator CheckTimeElapsed()
         {
             yield return new WaitForSeconds(4f);
-            if (!didStart && !isSinglePlayer)
+            if (isQuick && !didStart && !isSinglePlayer)
             {
                 SinglePlayer();
             }
@@ -340,20 +340,20 @@ public class Matchmaking : GlobalEventListener
             
             yield return new WaitWhile(() =>
             {
-                // The wait ends when the countdown expires or when StartMatchAsServer clears
-                // acceptsConnections.
+                // The wait ends when the countdown expires or when StartMatchAsServer or
+                // StopMatchmaking clears acceptsConnections.
                 return countdown.IsCoolingDown() && acceptsConnections;
             });
 
             acceptsConnections = false;
 
             // A host with at least one client starts the match. A host with none drops to
-            // single-player.
-            if (BoltNetwork.connections.Any())
+            // single-player. After StopMatchmaking (isQuick cleared) neither happens.
+            if (isQuick && BoltNetwork.connections.Any())
             {
                 StartCoroutine(StartMatch());
             }
-            else
+            else if (isQuick)
             {
                 SinglePlayer();
             }

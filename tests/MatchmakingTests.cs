@@ -56,6 +56,17 @@ public class MatchmakingTests : EngineTest
     }
 
     [Test]
+    public void QuickPlayStoppedWhileSearchingStartsNoMatch()
+    {
+        Chance(1);
+        Program.Command("click QuickPlayButton");
+        Engine.Seconds(1.5f);
+        Find("Match").GetComponent<Matchmaking>().StopMatchmaking();
+        Engine.Seconds(5);
+        Assert.That(BoltNetwork.isRunning || GameObject.FindGameObjectWithTag("GameData") != null, Is.False, "no single-player after the stop");
+    }
+
+    [Test]
     public void J05_HostAPrivateRoomListPlayersAndStart()
     {
         StartMenu();

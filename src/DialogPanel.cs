@@ -24,9 +24,18 @@ public class DialogPanel : MonoBehaviour
     }
 
     private void Start() {
-        // These events are subscribed once in Start and never unsubscribed here.
-        Service.Ads.RewardedVideoAdShowFailed += () => { ShowMessage("Oops! Error trying to show rewarded ad."); };
+        // These events are subscribed once in Start and unsubscribed in OnDestroy.
+        Service.Ads.RewardedVideoAdShowFailed += OnRewardedAdShowFailed;
         Service.Purchasing.PurchaseFailed += OnPurchaseFailed;
+    }
+
+    private void OnDestroy() {
+        Service.Ads.RewardedVideoAdShowFailed -= OnRewardedAdShowFailed;
+        Service.Purchasing.PurchaseFailed -= OnPurchaseFailed;
+    }
+
+    private void OnRewardedAdShowFailed() {
+        ShowMessage("Oops! Error trying to show rewarded ad.");
     }
 
     /// <summary>

@@ -81,5 +81,14 @@ public class DialogTests : EngineTest
         Service.Ads.ShowRewardedVideoAd();
         Engine.Frames(2);
         Assert.That(Message, Is.EqualTo("Oops! Error trying to show rewarded ad."));
+
+        var blocker = dialog.transform.GetChild(0).gameObject;
+        dialog.transform.GetChild(3).GetComponent<Button>().OnSubmit(null);
+        Object.Destroy(dialog.gameObject);
+        Engine.Frames(1);
+        Service.Ads.ShowRewardedVideoAd();
+        Service.Purchasing.OnPurchaseFailed(StoreHost.Product(Progress.NoAdsItemId), PurchaseFailureReason.Unknown);
+        Engine.Frames(2);
+        Assert.That(blocker.activeSelf, Is.False, "a destroyed panel is no longer called");
     }
 }

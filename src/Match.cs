@@ -302,6 +302,13 @@ public class Match : MonoBehaviour
 		PlayerObjectRegistry.players.Clear();
 		PlayerObjectRegistry.players = new List<PlayerObject>();
 
+		// The service events outlive this scene, so the handlers added in Awake are removed here.
+		Service.Ads.RewardedVideoAdWatchedSuccessfully -= musicManager.UnmuteEverything;
+		Service.Ads.InterstitialAdClosed -= musicManager.UnmuteEverything;
+		Service.Ads.RewardedVideoAdClosed -= musicManager.UnmuteEverything;
+		Service.Ads.RewardedVideoAdShowFailed -= musicManager.UnmuteEverything;
+		Account.TitleDataRecieved -= OnTitleDataRecieved;
+
 		IronSource.Agent.loadInterstitial();
 	}
 

@@ -71,6 +71,17 @@ public class MenuTests : EngineTest
     }
 
     [Test]
+    public void AReloadedMenuLeavesNoHandlersOfTheOldOne()
+    {
+        StartMenu();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+        Engine.Frames(2);
+        PlayFabHost.Reachable = false;
+        LogIn();
+        Assert.That(Engine.Log.Count(l => l.Contains("Title data was not recieved")), Is.EqualTo(1), "only the live menu hears the title data");
+    }
+
+    [Test]
     public void WithoutPlayFabTheMenuStillChecksTheDaysAfterThreeSeconds()
     {
         PlayFabHost.Reachable = false;

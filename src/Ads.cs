@@ -310,20 +310,20 @@ public class Ads : MonoBehaviour
         Debug.Log("unity-script: I got InterstitialAdClosedEvent");
         timeClosed = DateTime.UtcNow;
         InterstitialAdClosed?.Invoke();
-        // An interstitial counts as watched and is reloaded only when at least 15 seconds pass
-        // between show and close; after a shorter view no next interstitial is loaded here.
+        // An interstitial counts as watched only when at least 15 seconds pass between show and
+        // close; the next one is loaded either way.
         if ((DateTime.UtcNow - timeOpened).TotalSeconds >= 15)
         {
                 InterstitialWatchedSuccessfully?.Invoke();
                 AdShowed?.Invoke();
             Debug.Log("unity-script: I got Enough time passed");
             Analytics.Ads.Closed(Analytics.Ads.Location.MatchEnd);
-            IronSource.Agent.loadInterstitial();
         }
         else
         {
             Debug.Log("unity-script: Not Enough time passed");
         }
+        IronSource.Agent.loadInterstitial();
     }
     /************* Banner Delegates *************/
     
@@ -381,7 +381,7 @@ public class Ads : MonoBehaviour
         {
             // Banners are set up only when the result prints as the exact lower-case text "true";
             // any other value, including null, means no banner.
-            if (result.FunctionResult.ToString() == "true" )
+            if (result.FunctionResult?.ToString() == "true" )
             {
                 SetUpBannerAds();
                 Debug.Log("Displaying banner ad");

@@ -39,7 +39,7 @@ public class AdsTests : EngineTest
         Service.Ads.SetPrivateField(DateTime.UtcNow.AddSeconds(-secondsOpen), "timeOpened");
         Engine.Frames(4);
         Assert.That(watched, Is.EqualTo(counted));
-        Assert.That(IronSource.Agent.isInterstitialReady(), Is.EqualTo(counted), "reloaded only when counted");
+        Assert.That(IronSource.Agent.isInterstitialReady(), "reloaded either way");
         Assert.That(PlayFabHost.Events("device-0001").Contains("ad_closed"), Is.EqualTo(counted));
     }
 

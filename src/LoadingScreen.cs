@@ -25,7 +25,16 @@ public class LoadingScreen : MonoBehaviour {
         => StartCoroutine(LoadSequence(delay));
 
     public void OpenLoadingScreenAndLoadScene(string name, float Startdelay, float loadDelay)
-        => StartCoroutine(LoadSequence(Startdelay));
+        => StartCoroutine(LoadSceneSequence(name, Startdelay, loadDelay));
+
+    /// <summary>
+    /// Shows the screen, then loads the scene loadDelay seconds later.
+    /// </summary>
+    IEnumerator LoadSceneSequence(string name, float startDelay, float loadDelay) {
+        yield return StartCoroutine(LoadSequence(startDelay));
+        yield return new WaitForSeconds(loadDelay);
+        SceneManager.LoadScene(name);
+    }
 
     /// <summary>
     /// A delay of zero or less shows the screen on the same frame; an empty tipMessages array

@@ -68,6 +68,13 @@ public class LoadingTests : EngineTest
         Assert.That(holder.gameObject.activeSelf && holder.sprite == sprite);
         Assert.That(tip.text, Is.AnyOf("tip a", "tip b"));
 
+        Engine.AddScene("Menu", () => { });
+        screen.OpenLoadingScreenAndLoadScene("Menu", 0.5f, 1);
+        Engine.Seconds(1.4f);
+        Assert.That(Engine.ActiveScene, Is.Null, "shown, then loaded after the load delay");
+        Engine.Seconds(0.2f);
+        Assert.That(Engine.ActiveScene, Is.EqualTo("Menu"));
+
         var bar = new LoadingLerp();
         for (var step = 0; step < 5; step++)
         {

@@ -316,8 +316,8 @@ public class ClientCallbacks : GlobalEventListener
 
         if (pl.entity.hasControl)
         {
-            // The countdown stops early if the player has become the shark in the meantime, so the
-            // boat is restored without waiting out the full three seconds.
+            // The countdown stops early if the player has become the shark in the meantime; the
+            // boat and fisherman then stay hidden under the shark.
             while (deathTime > 0 && pl.state.PlayerInfo.IsShark == false)
             {
                 pl.playerCanvas.RespawnTimer.text = deathTime.ToString();
@@ -345,8 +345,8 @@ public class ClientCallbacks : GlobalEventListener
             pl.arrow.transform.localPosition = pl.arrowBoatPos;
             pl.radar.CheckEntitiesInBounds();
         }
-        pl.ships.SetActive(true);
-        pl.fisherman.SetActive(true);
+        pl.ships.SetActive(!pl.state.PlayerInfo.IsShark);
+        pl.fisherman.SetActive(!pl.state.PlayerInfo.IsShark);
 
         bool canEvolveFirst = pl.state.PlayerInfo.BoatLevel > pl.growingData.FirstBoatEvolution;
 

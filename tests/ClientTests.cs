@@ -90,5 +90,18 @@ public class ClientTests : EngineTest
         Assert.That(GameObject.FindWithTag("MusicJaws").GetComponent<AudioSource>().isPlaying);
         Assert.That(RenderSettings.ambientSkyColor, Is.EqualTo(Color.red), "the jaws mood");
         Assert.That(GameObject.FindWithTag("OffScreenPointer").GetComponent<UIGuidingArrow>().Target, Is.SameAs(player.transform));
+
+        player.state.PlayerInfo.IsShark = false;
+        disable = ServerDisablePlayer.Create();
+        disable.EntityToDisable = player.entity;
+        disable.Send();
+        Engine.Seconds(1.5f);
+        player.state.PlayerInfo.IsShark = true;
+        select = ServerSharkSelection.Create();
+        select.EntityToTransform = player.entity;
+        select.Size = 2;
+        select.Send();
+        Engine.Seconds(2);
+        Assert.That(player.shark.activeSelf && !player.ships.activeSelf && !player.fisherman.activeSelf, "chosen during the countdown: no boat on the shark");
     }
 }

@@ -32,6 +32,8 @@ public class ActionSliderPanel : MonoBehaviour
     [TitleAttribute("Calls")]
     private float zOffset = 0f;
     private Transform target;
+    private Coroutine mainFillRoutine;
+    private Coroutine pingPongRoutine;
 
 	/// <summary>
 	/// Optional super-shot label: a missing reference only skips showing it, but the other methods
@@ -71,8 +73,8 @@ public class ActionSliderPanel : MonoBehaviour
     [ButtonAttribute("Add Points")]
     public void AddPoints(float amount) {
         progressFill.fillAmount += fillLimit * (amount / 100);
-        StopCoroutine(MainGradualFill());
-        StartCoroutine(MainGradualFill());
+        if (mainFillRoutine != null) StopCoroutine(mainFillRoutine);
+        mainFillRoutine = StartCoroutine(MainGradualFill());
 
         if (progressFill.fillAmount >= fillLimit) {
             OnFillComplete();
@@ -119,7 +121,8 @@ public class ActionSliderPanel : MonoBehaviour
         mainFill.fillAmount = fillLimit;
         mainFill.color = completePingColor;
         doubleTapImg.gameObject.SetActive(true);
-        StartCoroutine(PingPongCompleteColors());
+        if (pingPongRoutine != null) StopCoroutine(pingPongRoutine);
+        pingPongRoutine = StartCoroutine(PingPongCompleteColors());
     }
 
     public void SetTarget(Transform target) {
@@ -140,7 +143,7 @@ public class ActionSliderPanel : MonoBehaviour
     public void ShowSlider() {
         backgroundFill.color = backgroundColor;
         progressFill.color = progressColor;
-        mainFill.color = boatColor;
+        mainFill.color = isShark ? sharkColor : boatColor;
 
         if (mainFill.fillAmount >= fillLimit) {
             OnFillComplete();

@@ -13,11 +13,11 @@ public class BotDifficulty
     {
 
         Debug.Log(points);
-        // Scores below the first threshold find no range and fall to the last tier; for example
-        // thresholds 0, 100, 300 with 150 points give the 100 tier.
+        // Scores below the first threshold take the first tier, scores from the last threshold
+        // up the last; for example thresholds 0, 100, 300 with 150 points give the 100 tier.
         for (int i = 0; i < settings.Length - 1; i++)
         {
-            if(settings[i].pointsNeeded <= points && points < settings[i+1].pointsNeeded)
+            if((i == 0 || settings[i].pointsNeeded <= points) && points < settings[i+1].pointsNeeded)
             {
                 Debug.Log($"{settings[i].pointsNeeded} >= {points} < {settings[i+1].pointsNeeded}");
                 return settings[i];

@@ -6,6 +6,7 @@ public class FollowCam : MonoBehaviour {
 
     public Transform target;
     float zOffset = 0f;
+    float zOffsetTarget = 0f;
     GameObject pivot;
     GameObject lowerArm;
     GameObject upperArm;
@@ -67,9 +68,10 @@ public class FollowCam : MonoBehaviour {
 
     public void AddToOffset(float x, float y, float z)
     {
-        // The target is set at call time from the current offset, so calls that overlap before the
-        // first finishes can land short of their combined total.
-        StartCoroutine(LerpOffsets(zOffset + z));
+        // Each call adds to the last target, not to the current offset, so calls that overlap
+        // still end at their combined total.
+        zOffsetTarget += z;
+        StartCoroutine(LerpOffsets(zOffsetTarget));
     }
 
     IEnumerator LerpOffsets(float newOffZ)

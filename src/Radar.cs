@@ -76,14 +76,14 @@ public class Radar : MonoBehaviour
                 }
                 else if (evo == 2)
                 {
-                    // At evo 2 shootCount is only ever 0 or 2, so Bullet and ShootPoints need at
-                    // least three entries.
+                    // At evo 2 shootCount alternates between 0 and 2, so Bullet and ShootPoints need
+                    // at least three entries.
                     Fire(Bullet[shootCount], enemyShark.transform, ShootPoints[shootCount].transform.position);
                     if (shootCount == 0)                                   //moves from the first shot point to the third
                     {
                         shootCount += 2;
                     }
-                    else if (shootCount > 2)
+                    else
                     {
                         shootCount = 0;
                     }
@@ -91,14 +91,13 @@ public class Radar : MonoBehaviour
 
                 else if (evo == 3)
                 {
-                    // At evo 3 shootCount goes 0 then 1 and stays at 1, since neither branch
-                    // changes it; the reset only fires above 2.
+                    // At evo 3 shootCount alternates between 0 and 1.
                     Fire(Bullet[shootCount], enemyShark.transform, ShootPoints[shootCount].transform.position);
                     if (shootCount == 0)                                   //moves from the first shot point to the second
                     {
                         shootCount++;
                     }
-                    else if (shootCount > 2)
+                    else
                     {
                         shootCount = 0;
                     }

@@ -135,7 +135,7 @@ public class MatchTests : EngineTest
     [TestCase(0, 4)]
     [TestCase(499, 4)]
     [TestCase(500, 2)]
-    [TestCase(-10, 2)]
+    [TestCase(-10, 4)]
     public void BotDifficultyTiers(int experience, int ratio)
     {
         Assert.That(new Configs().Game.gameData.Match.botDifficulty.GetDifficultySettings(experience).pickupRatio, Is.EqualTo(ratio));

@@ -13,8 +13,9 @@ public class BotDifficulty
     {
 
         Debug.Log(points);
-        // Scores below the first threshold take the first tier, scores from the last threshold
-        // up the last; for example thresholds 0, 100, 300 with 150 points give the 100 tier.
+        // Scores below the second threshold take the first tier, and scores from the last
+        // threshold up take the last; for example thresholds 0, 100, 300 with 150 points give the
+        // 100 tier.
         for (int i = 0; i < settings.Length - 1; i++)
         {
             if((i == 0 || settings[i].pointsNeeded <= points) && points < settings[i+1].pointsNeeded)

@@ -157,7 +157,7 @@ public class ActionButton : MonoBehaviour
 
         Debug.Log("---------------DASHED--------------");
 
-        BootJaws(owner);
+        BoostJaws(owner);
 
         ResetSharkActionPoints();
     }
@@ -165,7 +165,7 @@ public class ActionButton : MonoBehaviour
     /// <summary>
     /// Does nothing when the owner has no PlayerBehavior.
     /// </summary>
-    private void BootJaws(BoltEntity entity)
+    private void BoostJaws(BoltEntity entity)
     {
         var behavior = entity.GetComponent<PlayerBehavior>();
 

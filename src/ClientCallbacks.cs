@@ -176,11 +176,11 @@ public class ClientCallbacks : GlobalEventListener
         {
             // A tagged child holding PickUpReference points at its owning root, so destroying that
             // root removes the whole pickup rather than one part.
-            var referenace = pu.GetComponent<PickUpReference>();
+            var reference = pu.GetComponent<PickUpReference>();
 
-            if (referenace != null)
+            if (reference != null)
             {
-                pu = referenace.pickUpID.gameObject;
+                pu = reference.pickUpID.gameObject;
             }
 
             Destroy(pu);

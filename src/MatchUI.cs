@@ -111,7 +111,7 @@ public class MatchUI : SerializedMonoBehaviour
         StartCoroutine(ScoreUp(duration, score));
     }
 
-    public void StarKillShot(float duration, int score)
+    public void StartKillShot(float duration, int score)
     {
         StartCoroutine(KillShot(duration, score));
     }

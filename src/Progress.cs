@@ -171,9 +171,9 @@ public class Progress : SerializedMonoBehaviour
     void MergeStat(Dictionary<string, UserDataRecord> userData, string playFabKey, ReactiveProperty<int> prop)
     {
         // Every merged key must exist in the cloud data and parse as an int, or this throws.
-        int playFabExperience = int.Parse(userData[playFabKey].Value);
+        int playFabValue = int.Parse(userData[playFabKey].Value);
         // Taking the larger value means a merge never lowers a local or cloud counter.
-        prop.Value = Mathf.Max(prop.Value, playFabExperience);
+        prop.Value = Mathf.Max(prop.Value, playFabValue);
     }
 
     //Called after the inventory grab, comparing pref ids with playfab ones 

@@ -152,12 +152,12 @@ public class Radar : MonoBehaviour
         behavior.fireSFX.PlaySound();
         // The rotation here is overwritten by the LookAt below, which is what actually aims the
         // bullet.
-        GameObject bu = Instantiate(bullet, shootPos, Quaternion.LookRotation(shootPos, sharkPos.position));
-        var pb = bu.GetComponent<Projectile>();
+        GameObject firedBullet = Instantiate(bullet, shootPos, Quaternion.LookRotation(shootPos, sharkPos.position));
+        var projectile = firedBullet.GetComponent<Projectile>();
         // The projectile keeps the radar and owner so hits can be credited back to this player.
-        pb.radar = this;
-        pb.owner = owner;
-        pb.transform.LookAt(sharkPos);
+        projectile.radar = this;
+        projectile.owner = owner;
+        projectile.transform.LookAt(sharkPos);
     }
 
     //for generating a random time to check for pickups - rolls a new time for the bot to check for pickups

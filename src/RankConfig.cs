@@ -37,9 +37,9 @@ public class RankConfig : SerializedScriptableObject
         // ones.
         for (int i = 0; i < 20; i++)
         {
-            rank rr = new rank();
-            rr.pointsToAquire = defaultPointsToAquire;
-            ranks.Add(rr);
+            rank newRank = new rank();
+            newRank.pointsToAquire = defaultPointsToAquire;
+            ranks.Add(newRank);
             defaultPointsToAquire += 50;
         }
     }

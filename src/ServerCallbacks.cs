@@ -160,7 +160,7 @@ public class ServerCallbacks : MonoBehaviour
     {
         AddScore(shooter, shooter.growingData.BaseSharkScore);
         if (shooter.entity.hasControl)
-            shooter.playerCanvas.StarKillShot(1.5f, shooter.growingData.BaseSharkScore);
+            shooter.playerCanvas.StartKillShot(1.5f, shooter.growingData.BaseSharkScore);
         shark.state.PlayerInfo.IsShark = false;
         DisablePlayer(shark, false);
         MakeShark(shooter);

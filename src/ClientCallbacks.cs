@@ -134,7 +134,7 @@ public class ClientCallbacks : GlobalEventListener
             player.sharkFoamTrail = skinReference.foamTrail;
             player.sharkAnims = skinReference.animator;
            
-            ((IPlayerState)player.state).SetAnimator(player.sharkAnims);
+            player.state.SetAnimator(player.sharkAnims);
             player.biteVFX = skinReference.sharkBiteVFX;
             
             player.ships = boat;
@@ -148,9 +148,9 @@ public class ClientCallbacks : GlobalEventListener
             player.shipWreck = boatSkin.shipWreck;
 
             // Mouth and boat hull both collect pickups; only the shark body reports body contact.
-            player.sharkMouth.OnTrigEnter += new System.Action<Collider>(player.PickedUp);
-            player.boatBody.OnTrigEnter += new System.Action<Collider>(player.PickedUp);
-            player.sharkBody.OnTrigEnter += new System.Action<Collider>(player.OnSharkBodyEnter);
+            player.sharkMouth.OnTrigEnter += player.PickedUp;
+            player.boatBody.OnTrigEnter += player.PickedUp;
+            player.sharkBody.OnTrigEnter += player.OnSharkBodyEnter;
         }
     }
 
@@ -453,7 +453,7 @@ public class ClientCallbacks : GlobalEventListener
         sharkPointer = GameObject.FindGameObjectWithTag("OffScreenPointer").GetComponent<UIGuidingArrow>();
         Camera.main.GetComponent<FollowCam>().TargettoFollow(entity.gameObject.transform);
         joystick = GameObject.FindWithTag("Joystick").GetComponent<OnscreenJoyStick>();
-        joystick.JoyStickMoved += new Action<UnityEngine.Vector2, float>(entity.GetComponent<PlayerBehavior>().OnJoystickMoved);
+        joystick.JoyStickMoved += entity.GetComponent<PlayerBehavior>().OnJoystickMoved;
         // The GameData object may not exist yet, so a coroutine polls until it appears.
         StartCoroutine(GetGameData(entity));
     }

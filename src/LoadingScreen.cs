@@ -87,8 +87,7 @@ public class LoadingScreen : MonoBehaviour {
             screenHolder.color = col;
             // Abs keeps alpha non-negative on the last pass, when the product slightly exceeds
             // start.
-            var val = Mathf.Abs(start - timeElapsed * tweenSpeed);
-            col.a = val;
+            col.a = Mathf.Abs(start - timeElapsed * tweenSpeed);
             yield return null;
         }
     }

@@ -394,8 +394,7 @@ public class Progress : SerializedMonoBehaviour
         // LoadInventoryFromPrefs.
         for (int i = 0; i < Progress.InventoryIds.Count; i++)
         {
-            var id = Progress.InventoryIds[i];
-            sb.Append(id);
+            sb.Append(Progress.InventoryIds[i]);
             if (i < Progress.InventoryIds.Count - 1)
             {
                 sb.Append(',');

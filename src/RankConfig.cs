@@ -47,7 +47,6 @@ public class RankConfig : SerializedScriptableObject
     [Button]
     public void GenerateNewValues(int num)
     {
-        int pointsToAquire = num; ;
         int lastPointsToAquire = 0;
 
         for (int i = 0; i < ranks.Count; i++)

@@ -13,7 +13,7 @@ public class iPhoneXRes : MonoBehaviour {
     /// </summary>
     private void Start() {
         if(SystemInfo.deviceModel.Contains("iPhone")) {
-            float screenratio = (float)Screen.width / (float)Screen.height;
+            float screenratio = (float)Screen.width / Screen.height;
             if(screenratio <= 0.5f) {
                 Vector2 offset = rect.anchoredPosition;
                 offset.y -= nudgeDownBy;

@@ -329,9 +329,8 @@ public class Matchmaking : GlobalEventListener
             var obs = Observable
                 .Interval(TimeSpan.FromSeconds(1))
                 .Subscribe(_ => { 
-                    var elapsed = $"Time left {(int)countdown.TimeRemaining}";
                     StatusUpdated?.Invoke($"Time Left: {Mathf.Ceil(countdown.TimeRemaining)}", false);
-                    UnityEngine.Debug.Log($"Elapsed {elapsed}");
+                    UnityEngine.Debug.Log($"Elapsed Time left {(int)countdown.TimeRemaining}");
                 });
             
             // Quick rooms never begin with "Room". Quick clients join any room without that
@@ -440,7 +439,7 @@ public class Matchmaking : GlobalEventListener
                 if (item.Source != UdpSessionSource.Photon) continue;
                 var photonSession = item as PhotonSession;
 
-                Debug.Log($"Room available: {photonSession.ConnectionsCurrent} / {8} - Name: {photonSession.HostName}");
+                Debug.Log($"Room available: {photonSession.ConnectionsCurrent} / {MaxPlayers} - Name: {photonSession.HostName}");
                 
                 // A room is joinable only below MaxPlayers (8).
                 if (photonSession.ConnectionsCurrent < MaxPlayers)

@@ -40,10 +40,10 @@ public class SessionPoller : GlobalEventListener {
             // null.
             Debug.Log("Token null? - " + (token == null));
 
-            // The capacity of 8 is a fixed number in the log line, not read from the session.
+            // The capacity is the game's room size, not read from the session.
             Debug.Log(string.Format("Room: {0} / {1} - Name: {2} - Available: {3}", 
                 photonSession.ConnectionsCurrent, 
-                8, 
+                Matchmaking.MaxPlayers, 
                 photonSession.HostName,
                 token == null ? null : token.status));
         }

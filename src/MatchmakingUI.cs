@@ -63,7 +63,7 @@ public class MatchmakingUI : MonoBehaviour {
     private bool isDev;
     private bool updateSlider = false;
 
-    private string serverToken;
+    private string serverCode;
 
     private int playerCount;
 
@@ -96,9 +96,9 @@ public class MatchmakingUI : MonoBehaviour {
         quickPlayBtn.triggers.Add(quickPlayEntry);
 
         serverBtn.onClick.AddListener(() => {
-            // The token returned here is shown later, when the status message reports the server
+            // The code returned here is shown later, when the status message reports the server
             // was created.
-            serverToken = matchmaking.StartAsServer();
+            serverCode = matchmaking.StartAsServer();
             serverStartBtn.GetComponentInChildren<TMP_Text>().text = I2.Loc.ScriptLocalization.LocalMultiplayer.Btn_StartMatch;
         });
 
@@ -208,7 +208,7 @@ public class MatchmakingUI : MonoBehaviour {
                 clientStatus.text = msg;
                 matchmaking.StopMatchmaking();
             } else if(msg.StartsWith(I2.Loc.ScriptLocalization.LocalMultiplayer.Txt_ServerCreated)) {
-                codeText.text = serverToken;
+                codeText.text = serverCode;
             }
             else {
                 clientStatus.text = msg;

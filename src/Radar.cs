@@ -174,12 +174,10 @@ public class Radar : MonoBehaviour
         var pb = other?.GetComponentInParent<PlayerBehavior>();             //grabs the player
         var bb = other?.GetComponent<BonusBoatBehavior>();                  //grabs the boat
         var st = other?.GetComponent<SharkTargetBehavior>();                //grabs a shark
-        // This local shadows the owner field, so later checks use the PlayerBehavior while
-        // this.owner is the BoltEntity.
-        var owner = this.owner?.GetComponentInParent<PlayerBehavior>();     //grabs the player
+        var ownerPlayer = owner?.GetComponentInParent<PlayerBehavior>();    //grabs the player
 
         //if there's a bot that's not a shark
-        if (!this.owner.isControlled && !owner.state.PlayerInfo.IsShark)
+        if (!owner.isControlled && !ownerPlayer.state.PlayerInfo.IsShark)
         {
             //if it's a pickup or a boat
             if (other.tag == "PickUp" || bb != null)
@@ -207,7 +205,7 @@ public class Radar : MonoBehaviour
         }
 
             //if it is a bot that is a shark
-            if (!this.owner.isControlled && owner.state.PlayerInfo.IsShark && pb != null)
+            if (!owner.isControlled && ownerPlayer.state.PlayerInfo.IsShark && pb != null)
             {
                 //if it doesn't have a target
                 if (!botTarget.HasTarget())
@@ -235,14 +233,14 @@ public class Radar : MonoBehaviour
         }
 
         //if the other player is a shark and the owner is not
-        if (pb != null && pb.state.PlayerInfo.IsShark && owner != null && !owner.state.PlayerInfo.IsShark)
+        if (pb != null && pb.state.PlayerInfo.IsShark && ownerPlayer != null && !ownerPlayer.state.PlayerInfo.IsShark)
         {
             //set the enemy shark to be the shark
             enemyShark = pb.gameObject;
         }
 
         //otherwise then it is to add the entity to the list
-        if (pb != null && pb != owner)
+        if (pb != null && pb != ownerPlayer)
         {
             // Every other player entering is tracked, not only sharks, so CheckEntitiesInBounds
             // can retarget later.
